@@ -1,0 +1,4 @@
+/// <summary>
+/// Same members and order as XComPlatformType, but a separate type that needs explicit conversion.
+/// </summary>
+public enum Platform { iOS, Android, Amazon }

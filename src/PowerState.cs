@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// On is 0, so default(PowerState) is On.
+/// </summary>
+public enum PowerState { On, Off }
