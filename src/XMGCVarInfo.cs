@@ -38,6 +38,9 @@ public enum CmdFlags
 	/// 0x8 there.
 	/// </summary>
 	All		= -1,
+	None	= 0x00000000,		//	Performs no special action.
+	Normal	= None,
+	Default	= None,
 	System	= 0x00000001,		//	Performs system action.
 	Render	= 0x00000002,		//	Performs rendering action.
 	Sound	= 0x00000004,		//	Performs sound action.

@@ -1,0 +1,4 @@
+/// <summary>
+/// How DebugUtils.Log reports a message.
+/// </summary>
+public enum DebugMessageType { Info, Warning, Error }
