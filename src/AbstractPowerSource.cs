@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 using System.Collections.Generic;
-using TouchScript.Gestures;
 
 
 /// <summary>

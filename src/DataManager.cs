@@ -22,6 +22,7 @@ public class DataManager : MonoBehaviour {
     private const string SFX_VIBRATE_STATE = "vibrateState";
     private const string TOPIC_KEY = "topic";
     private PlayerData playerData;
+    [SerializeField]
     private DialogueData epilogueDialogueData;
     private List<string> dialogueFlags;
 
@@ -548,7 +549,7 @@ public class DataManager : MonoBehaviour {
         // Narrative rewards are limited to the given giant; customization and village rewards are
         // offered for any giant.
         List<RewardData> giantRewards = availableRewards.FindAll(delegate(RewardData rewardObject) {
-            if (rewardObject.DataRewardType == RewardData.DataType.Narrative) {
+            if (rewardObject.DataRewardType == RewardType.Narrative) {
                 return (rewardObject as NarrativeRewardData).AssociatedGiant == rewardGiant;
             }
             return true;

@@ -5,8 +5,6 @@ using UnityEngine;
 
 using Prime31;
 
-using DarkTonic.MasterAudio;
-
 /**
  * Used by DebugInitializer and instatiated as a DebugInitObject.
  */

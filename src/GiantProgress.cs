@@ -47,7 +47,7 @@ public class GiantProgress : MonoBehaviour
     /// A visible or moving bar is first slid down; a hidden, idle bar with a giant slides up after
     /// the delay.
     /// </summary>
-    public void SetProgress(Giants? giant, int levelsCompleted, bool levelWasCompleted)
+    public void SetProgress(Giants? giant, int levelsCompleted = 0, bool levelWasCompleted = false)
     {
         this.giant = giant;
 

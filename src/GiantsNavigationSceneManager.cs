@@ -24,7 +24,7 @@ public class GiantsNavigationSceneManager : NavigationSceneManager {
         }
     }
 
-    public void PreloadScenes(SceneManager.ProgressCallback loadingCallback) {
+    public new void PreloadScenes(SceneManager.ProgressCallback loadingCallback) {
         base.PreloadScenes(delegate(float progress) { 
             // Caches the loading scene only once preloading reports full progress, then always
             // forwards the progress to the caller.

@@ -1,3 +1,6 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
 /// <summary>
 /// Both is a third value, not a combination, since this enum has no Flags attribute.
 /// </summary>
@@ -12,4 +15,73 @@ public interface ITileListener
 public interface ITileOccupant
 {
 	OccupantSlotType SlotType { get; }
+}
+
+/// <summary>
+/// A tile of the level. It holds one occupant at a time: a claim by another claimant is refused
+/// until the occupant releases it, and claiming or releasing twice is the same as once. Reaching
+/// and leaving the tile are passed on to the ITileListeners among its children.
+/// </summary>
+public class TileRoot : MonoBehaviour, IPointerClickHandler
+{
+	public delegate void TileTouchedEventDelegate(TileRoot tile);
+
+	public event TileTouchedEventDelegate OnTileTouched;
+
+	private object occupant;
+
+	public object Occupant
+	{
+		get { return occupant; }
+	}
+
+	public bool IsOccupied
+	{
+		get { return occupant != null; }
+	}
+
+	public bool CanClaimTile(object claimant)
+	{
+		return occupant == null || occupant == claimant;
+	}
+
+	public void ClaimTile(object claimant)
+	{
+		if (CanClaimTile(claimant))
+		{
+			occupant = claimant;
+		}
+	}
+
+	public void UnclaimTile(object claimant)
+	{
+		if (claimant != null && occupant == claimant)
+		{
+			occupant = null;
+		}
+	}
+
+	public void OnTileReached(object arrival)
+	{
+		foreach (ITileListener listener in GetComponentsInChildren<ITileListener>())
+		{
+			listener.PerformEnterEventForOccupant(arrival);
+		}
+	}
+
+	public void OnTileExit(object departure)
+	{
+		foreach (ITileListener listener in GetComponentsInChildren<ITileListener>())
+		{
+			listener.PerformExitEventForOccupant(departure);
+		}
+	}
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		if (OnTileTouched != null)
+		{
+			OnTileTouched(this);
+		}
+	}
 }

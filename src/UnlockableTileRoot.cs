@@ -1,5 +1,4 @@
 using UnityEngine;
-using TouchScript;
 
 /// <summary>
 /// A tile shown while powered and hidden while unpowered; hidden tiles take no taps and stay

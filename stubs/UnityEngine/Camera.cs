@@ -8,6 +8,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public bool orthographic = true;
         public float depth;
+        public Color backgroundColor = Color.black;
         private Rect viewport = new Rect(0f, 0f, 1f, 1f);
 
         public Rect rect

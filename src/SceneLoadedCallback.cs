@@ -1,0 +1,4 @@
+/// <summary>
+/// Called once a scene transition has finished.
+/// </summary>
+public delegate void SceneLoadedCallback();

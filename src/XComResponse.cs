@@ -1,0 +1,6 @@
+/// <summary>
+/// A server response handed to XComSuccessDelegate.
+/// </summary>
+public class XComResponse
+{
+}
