@@ -27,9 +27,34 @@ public abstract class GameTest : IDisposable
         get { return log.ToString(); }
     }
 
+    /// <summary>
+    /// The component of the type on the named object under root, active or not.
+    /// </summary>
+    protected static T Find<T>(Component root, string name) where T : Component
+    {
+        foreach (T found in root.GetComponentsInChildren<T>(true))
+        {
+            if (found.name == name)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    protected static T Bind<T>(T prefab) where T : MonoBehaviour
+    {
+        ServiceLocator.BindPrefab(prefab);
+        return ServiceLocator.Get<T>();
+    }
+
+    /// <summary>
+    /// A script's exception is logged and the frame goes on, as in Unity; a test fails on one.
+    /// </summary>
     public void Dispose()
     {
         Console.SetOut(console);
+        Assert.DoesNotContain("Exception:", Log);
         Engine.Reset();
         Directory.Delete(dataPath, true);
     }
