@@ -774,6 +774,7 @@ public class DataManager : MonoBehaviour {
         if (dataManager != null) {
             if (args.ArgC() != 3) {
                 uConsole.Log("usage: setprop slotID propName - setting propName to 'none' will remove the object.");
+                return;
             }
             int slot = -1;
 

@@ -42,6 +42,14 @@ public abstract class GameTest : IDisposable
         return null;
     }
 
+    /// <summary>
+    /// A running copy of what the builder makes, as a scene's object with its serialized fields.
+    /// </summary>
+    protected static T Spawn<T>(Func<T> build) where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.Instantiate(Engine.BuildPrefab(build));
+    }
+
     protected static T Bind<T>(T prefab) where T : MonoBehaviour
     {
         ServiceLocator.BindPrefab(prefab);
