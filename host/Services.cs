@@ -96,4 +96,24 @@ public static class Services
         Engine.SetField(context, "poofWait", 0.1f);
         return context;
     }
+
+    /// <summary>
+    /// The ad manager with its three services: the in-house interstitial, preferred for one
+    /// display a day, then Chartboost and Unity Ads.
+    /// </summary>
+    public static BRATEVELAdManager AdManager()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            BRATEVELAdManager manager = new GameObject("BRATEVELAdManager").AddComponent<BRATEVELAdManager>();
+            BRATEVELInterstitialService inHouse = Art.Child<BRATEVELInterstitialService>(manager.gameObject, "BRATEVELInterstitialService");
+            Engine.SetField(inHouse, "AdFrame", Art.Child<BRATEVELAdFrame>(inHouse.gameObject, "AdFrame"));
+            Engine.SetField(inHouse, "maxPreferredInterstitials", 1);
+            ChartboostAdService chartboost = Art.Child<ChartboostAdService>(manager.gameObject, "ChartboostAdService");
+            UnityAdService unityAds = Art.Child<UnityAdService>(manager.gameObject, "UnityAdService");
+            Engine.SetField(manager, "adServices", new List<BaseBRATEVELAdService> { inHouse, chartboost, unityAds });
+            manager.PopulateAdServiceLists();
+            return manager;
+        });
+    }
 }
