@@ -1,6 +1,8 @@
-// The host does Unity's part for this game and no more: it runs the frame loop in real time and
-// hands each line typed on standard input to the game's console, as the on-screen console would.
-// It stops at the end of the input or on "quit".
+// The host does Unity's part for this game and no more: it registers the scenes and prefabs of
+// the start path, loads the boot scene (the InitializationManager with the service prefabs) and
+// runs the frame loop in real time. Once the world map is displayed, each line typed on standard
+// input goes to the game's console, as the on-screen console would take it. It stops at the end
+// of the input or on "quit".
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -10,9 +12,17 @@ using UnityEngine;
 public static class Program
 {
     private const float FRAME_SECONDS = 1f / 60f;
+    private const double START_TIMEOUT_SECONDS = 60;
+    private const string BOOT = "Boot";
 
     public static void Main(string[] args)
     {
+        GiantData[] giants = Services.Giants();
+        Scenes.Register(giants);
+        Engine.RegisterScene(BOOT, () => Scenes.BuildBoot(Services.All(giants)));
+        Application.LoadLevelAdditiveAsync(BOOT);
+        Console.WriteLine("Starting the game.");
+
         ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         bool inputOver = false;
         Thread reader = new Thread(() =>
@@ -29,10 +39,16 @@ public static class Program
 
         Stopwatch clock = Stopwatch.StartNew();
         double last = 0;
+        bool started = false;
         while (true)
         {
+            if (!started && (Started() || clock.Elapsed.TotalSeconds > START_TIMEOUT_SECONDS))
+            {
+                started = true;
+                Console.WriteLine(Started() ? "World Map is displayed; the console is open." : "The world map did not appear; the console is open.");
+            }
             string line;
-            while (lines.TryDequeue(out line))
+            while (started && lines.TryDequeue(out line))
             {
                 if (line.Trim() == "quit")
                 {
@@ -48,7 +64,7 @@ public static class Program
                     UnityEngine.Debug.LogError(line + ": " + e.Message);
                 }
             }
-            if (inputOver && lines.IsEmpty)
+            if (started && inputOver && lines.IsEmpty)
             {
                 return;
             }
@@ -57,5 +73,13 @@ public static class Program
             last = now;
             Thread.Sleep(TimeSpan.FromSeconds(FRAME_SECONDS));
         }
+    }
+
+    /// <summary>
+    /// The world map is up and the loading screen gone.
+    /// </summary>
+    private static bool Started()
+    {
+        return UnityEngine.Object.FindObjectOfType<WorldMapViewController>() != null && UnityEngine.Object.FindObjectOfType<LoadingViewController>() == null;
     }
 }

@@ -116,4 +116,143 @@ public static class Services
             return manager;
         });
     }
+
+    public static GiantsNavigationSceneManager NavigationSceneManager()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            GiantsNavigationSceneManager manager = new GameObject("GiantsNavigationSceneManager").AddComponent<GiantsNavigationSceneManager>();
+            Engine.SetField(manager, "preloadSceneNames", new List<string> { Scenes.LOADING });
+            return manager;
+        });
+    }
+
+    public static PerformanceManager PerformanceManager()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            PerformanceManager manager = new GameObject("PerformanceManager").AddComponent<PerformanceManager>();
+            Engine.SetField(manager, "lowPowerDeviceIDs", new string[] { "GT-I9000" });
+            return manager;
+        });
+    }
+
+    /// <summary>
+    /// The sky: a sprite filling the sky camera and a tiler that builds its cloud textures from
+    /// one wang tile that matches itself on every edge.
+    /// </summary>
+    public static SkyController SkyController()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            SkyController sky = new GameObject("SkyController").AddComponent<SkyController>();
+            SpriteRenderer skySprite = Art.Child<SpriteRenderer>(sky.gameObject, "Sky");
+            skySprite.sprite = Art.BlankSprite("Sky", 10.24f, 7.68f);
+            skySprite.sharedMaterial = new Material(Shader.Find("Giants/Sky"));
+            Camera skyCamera = Art.Child<Camera>(sky.gameObject, "SkyCamera");
+            skyCamera.gameObject.AddComponent<CameraScaler>();
+            SkyWangTiler tiler = Art.Child<SkyWangTiler>(sky.gameObject, "Clouds");
+            SpriteRenderer clouds = tiler.GetComponent<SpriteRenderer>();
+            clouds.sprite = Art.BlankSprite("Clouds", 10.24f, 7.68f);
+            clouds.sharedMaterial = new Material(Shader.Find("Giants/Clouds"));
+            WangTile tile = ScriptableObject.CreateInstance<WangTile>();
+            Engine.SetField(tile, "wangTexture", new Texture2D(128, 128));
+            WangTileSet tileSet = ScriptableObject.CreateInstance<WangTileSet>();
+            Engine.SetField(tileSet, "tiles", new WangTile[] { tile });
+            Engine.SetField(tiler, "skyTiles", tileSet);
+            TweenShaderValue tween = tiler.gameObject.AddComponent<TweenShaderValue>();
+            tween.enabled = false;
+            Engine.SetField(tiler, "shaderTween", tween);
+            Engine.SetField(sky, "skySprite", skySprite);
+            Engine.SetField(sky, "skyCamera", skyCamera);
+            Engine.SetField(sky, "skyTiles", tiler);
+            return sky;
+        });
+    }
+
+    public static AudioManager AudioManager()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            AudioManager audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+            SoundPlayer music = Art.Child<SoundPlayer>(audio.gameObject, "Music");
+            SoundPlayer sfx = Art.Child<SoundPlayer>(audio.gameObject, "SFX");
+            Engine.SetField(music, "defaultAudioSourceCount", 2);
+            Engine.SetField(sfx, "defaultAudioSourceCount", 4);
+            Engine.SetField(audio, "music", music);
+            Engine.SetField(audio, "sfx", sfx);
+            return audio;
+        });
+    }
+
+    public static T Plain<T>(string name) where T : MonoBehaviour
+    {
+        return Engine.BuildPrefab(() => new GameObject(name).AddComponent<T>());
+    }
+
+    /// <summary>
+    /// The letterbox narrative overlay.
+    /// </summary>
+    public static NarrativeController NarrativeController()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            NarrativeController narrative = new GameObject("NarrativeController").AddComponent<NarrativeController>();
+            Engine.SetField(narrative, "managingCanvasGroup", narrative.gameObject.AddComponent<CanvasGroup>());
+            Engine.SetField(narrative, "letterBoxTop", Art.Child<Image>(narrative.gameObject, "LetterBoxTop"));
+            Engine.SetField(narrative, "letterBoxBottom", Art.Child<Image>(narrative.gameObject, "LetterBoxBottom"));
+            Engine.SetField(narrative, "textBackground", Art.Child<Image>(narrative.gameObject, "TextBackground"));
+            Engine.SetField(narrative, "narrativeLabel", Art.Label(narrative.gameObject, "Narrative"));
+            return narrative;
+        });
+    }
+
+    /// <summary>
+    /// Two outfits and two hair styles, named as the rewards file names them.
+    /// </summary>
+    public static CustomizationManager CustomizationManager()
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            CustomizationManager customization = new GameObject("CustomizationManager").AddComponent<CustomizationManager>();
+            BRATEVELAtlas[] outfits = new BRATEVELAtlas[2];
+            PlayerHair[] hairs = new PlayerHair[2];
+            for (int i = 0; i < 2; i++)
+            {
+                outfits[i] = ScriptableObject.CreateInstance<BRATEVELAtlas>();
+                outfits[i].name = "Outfit_" + (i + 1);
+                outfits[i].Construct(new List<Sprite> { Art.BlankSprite("Torso"), Art.BlankSprite("Hood") });
+                hairs[i] = ScriptableObject.CreateInstance<PlayerHair>();
+                hairs[i].name = "Hair_" + (i + 1);
+                Engine.SetField(hairs[i], "frontHair", Art.BlankSprite(hairs[i].name + "Front"));
+                Engine.SetField(hairs[i], "backHair", Art.BlankSprite(hairs[i].name + "Back"));
+            }
+            Engine.SetField(customization, "heroOutfits", outfits);
+            Engine.SetField(customization, "heroHairs", hairs);
+            return customization;
+        });
+    }
+
+    /// <summary>
+    /// The services in the order InitializationManager binds them.
+    /// </summary>
+    public static List<MonoBehaviour> All(GiantData[] giants)
+    {
+        return new List<MonoBehaviour>
+        {
+            PerformanceManager(),
+            SkyController(),
+            AudioManager(),
+            DialogueManager(),
+            AdManager(),
+            NavigationSceneManager(),
+            DataManager(giants),
+            Plain<PopupManager>("PopupManager"),
+            CustomizationManager(),
+            NarrativeController(),
+            Plain<LocationManager>("LocationManager"),
+            Plain<ShaderManager>("ShaderManager"),
+            Plain<AndroidBackButtonManager>("AndroidBackButtonManager"),
+        };
+    }
 }

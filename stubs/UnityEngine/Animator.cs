@@ -41,7 +41,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The clip that the trigger starts.
+        /// The clip that the trigger starts; the clip of the empty trigger is the entry state,
+        /// played whenever the animator is enabled.
         /// </summary>
         public void AddClip(string trigger, AnimationClip clip)
         {
@@ -66,16 +67,27 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            if (!isActiveAndEnabled || runtimeAnimatorController == null)
+            if (isActiveAndEnabled && runtimeAnimatorController != null)
             {
-                return;
+                Play(runtimeAnimatorController.ClipFor(name));
             }
-            AnimationClip clip = runtimeAnimatorController.ClipFor(name);
+        }
+
+        private void Play(AnimationClip clip)
+        {
             if (clip != null)
             {
                 playing = clip;
                 clipTime = 0f;
                 nextEvent = 0;
+            }
+        }
+
+        private void OnEnable()
+        {
+            if (runtimeAnimatorController != null)
+            {
+                Play(runtimeAnimatorController.ClipFor(string.Empty));
             }
         }
 
