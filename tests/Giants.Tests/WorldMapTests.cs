@@ -1,0 +1,162 @@
+using System.IO;
+using Prime31;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class WorldMapTests : WorldTest
+{
+    [Fact]
+    public void TheStartBindsTheServicesAndShowsTheWorldMapAtTheVillage()
+    {
+        StartGame();
+
+        Assert.True(ServiceLocator.Has<DataManager>() && ServiceLocator.Has<PopupManager>() && ServiceLocator.Has<BRATEVELAdManager>());
+        Assert.Null(Object.FindObjectOfType<InitializationManager>());
+        Assert.True(Location("Village").gameObject.activeSelf);
+        Assert.False(Location("Hope").gameObject.activeSelf);
+        Assert.True(ServiceLocator.Get<AudioManager>().Music.IsPlaying("Overworld"));
+        CmdSystem.Execute("deleteplayerprefs");
+        Assert.DoesNotContain("Unknown command", Log);
+    }
+
+    [Fact]
+    public void ASwipeMovesToTheNextLocationWhoseFirstVisitDialoguePlaysOnce()
+    {
+        StartGame();
+        Material sky = ServiceLocator.Get<SkyController>().GetComponentInChildren<SpriteRenderer>().sharedMaterial;
+        float skyBefore = sky.GetFloat("_RampLerp");
+
+        Swipe(true);
+        Swipe(true);
+        string firstVisit = NarratorLine();
+        FinishNarration();
+        Swipe(false);
+        Swipe(true);
+
+        Assert.NotEqual(skyBefore, sky.GetFloat("_RampLerp"));
+        Assert.True(Location("Curiosity").gameObject.activeSelf);
+        Assert.False(Location("Anger").gameObject.activeSelf);
+        Assert.Equal("Curiosity sleeps here.", firstVisit);
+        Assert.True(Data.CheckDialogueFlag("Curiosity_first_visit"));
+        Assert.False(ServiceLocator.Get<GiantsDialogueManager>().GetComponentInChildren<GiantsNarrationDialogueContext>(true).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ALevelChosenOnAGiantReturnsWithItsCompletionAndItsTierNarrative()
+    {
+        StartGame(data => data.SetDialogueFlag("Curiosity_first_visit"));
+        RegisterTinyLevel("CuriosityLevel1", 0.75f);
+        Swipe(true);
+        Swipe(true);
+
+        TapInterceptor();
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<NebulaController>() != null, 10f));
+        Assert.True(Engine.RunUntil(() => NarratorLine() == "The wonder grows stronger.", 20f));
+        FinishNarration();
+
+        Assert.Equal(0.75f, Data.GetLevelCompletionPercentage(Giants.Curiosity, 0));
+        Assert.Equal(LevelCompletionTier.Med, Data.GetLevelCompletionTier(giants[0].levels[0]));
+        Assert.Equal(1, Data.NumCompletedLevels(Giants.Curiosity));
+    }
+
+    [Fact]
+    public void ALockedOrFinishedGiantOpensNoLevel()
+    {
+        StartGame();
+        Swipe(true);
+        TapInterceptor();
+        Engine.Run(1f);
+        CmdSystem.Execute("progress 2");
+        Swipe(true);
+        FinishNarration();
+        TapInterceptor();
+        Engine.Run(1f);
+
+        Assert.Contains("Giant not unlocked.", Log);
+        Assert.Contains("Giant is already complete!", Log);
+        Assert.NotNull(map);
+    }
+
+    [Fact]
+    public void AwakeningHopeRevealsItThenNewGamePlusPlaysTheEpilogueAndResets()
+    {
+        StartGame(data =>
+        {
+            CmdSystem.Execute("progress 9");
+            data.SetDialogueFlag("Hope_first_visit");
+        });
+        RegisterTinyLevel("HopeLevel2", 1f);
+        Swipe(false);
+        Swipe(false);
+        Swipe(false);
+        TapInterceptor();
+
+        Assert.True(Engine.RunUntil(() => NarratorLine() == "The light fills the sky.", 40f));
+        FinishNarration();
+        Assert.True(Engine.RunUntil(() => NarratorLine() == "Every giant is awake.", 20f));
+        FinishNarration();
+        Engine.Run(8f);
+
+        Assert.False(Data.IsLevelComplete(Giants.Hope, 1));
+        Assert.False(Data.IsLevelComplete(Giants.Curiosity, 0));
+        Assert.False(Data.CheckDialogueFlag("Hope_first_visit"));
+        Assert.True(Location("Village").gameObject.activeSelf);
+        Assert.False(Location("Hope").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SavedPropsStandInTheirSlotsAndVillagersShowTheLastAwakenedGiant()
+    {
+        StartGame(data => CmdSystem.Execute("progress 2"));
+        CmdSystem.Execute("setprop 1 prop_well");
+        CmdSystem.Execute("saveplayerprefs");
+
+        StartGame();
+        VillagerController villager = Find<VillagerController>(map, "Villager1");
+
+        Assert.Equal("PropWell(Clone)", Find<VillagePropSlot>(map, "MediumSlot").transform.GetChild(0).name);
+        Assert.True(Find<Transform>(villager, "Curious").gameObject.activeSelf);
+        Assert.False(Find<Transform>(villager, "Apathy").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheTwitterBoardLogsInAndShowsTweetsWithTheirDistance()
+    {
+        string tweets = Path.Combine(dataPath, "tweets.json");
+        File.WriteAllText(tweets, "[{\"text\":\"Feeling hopeful #projgiants\",\"entities\":{\"urls\":[],\"user_mentions\":[]},\"coordinates\":{\"coordinates\":[-0.13,51.51]}}," +
+            "{\"text\":\"Unrelated post\",\"entities\":{\"urls\":[],\"user_mentions\":[]},\"coordinates\":null}]");
+        TwitterCombo.TweetsFile = tweets;
+        StartGame();
+        Input.location.SetDeviceLocation(51.5f, -0.12f);
+
+        Find<EventSystemListener>(map, "TwitterButton").OnPointerClick(null);
+        Engine.Run(16f);
+        TwitterCombo.logout();
+
+        Assert.Equal("Feeling hopeful #projgiants\n1km From Here", Find<Text>(Find<TwitterDisplay>(map, "Tweet1"), "Text").text);
+    }
+
+    [Fact]
+    public void PopupsShowByPriorityAndADismissedOneIsDestroyed()
+    {
+        StartGame();
+        PopupManager popups = ServiceLocator.Get<PopupManager>();
+        bool dismissed = false;
+        Popup first = PopupFactory.CreateSimplePopup("First", () => dismissed = true);
+        Popup low = PopupFactory.CreateSimplePopup("Low");
+        Popup high = PopupFactory.CreateConfirmationPopup("High", () => { });
+        popups.ShowPopup(100, first, true);
+        popups.ShowPopup(10, low, true);
+        popups.ShowPopup(200, high, true);
+        Engine.Run(1.5f);
+
+        ((SimplePopup)first).Dismiss();
+        Engine.Run(1.5f);
+
+        Assert.True(dismissed);
+        Assert.True(first == null);
+        Assert.True(high.gameObject.activeSelf);
+        Assert.False(low.gameObject.activeSelf);
+    }
+}
