@@ -62,6 +62,11 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        string logFolder = System.Environment.GetEnvironmentVariable("GIANTS_TEST_LOG");
+        if (logFolder != null)
+        {
+            File.WriteAllText(Path.Combine(logFolder, GetType().Name + ".log"), Log);
+        }
         Assert.DoesNotContain("Exception:", Log);
         Engine.Reset();
         Directory.Delete(dataPath, true);
