@@ -7,7 +7,7 @@ using Xunit;
 /// Small test levels as their input: a layout of tiles under a LevelViewController, with the
 /// player's prefab and the clip tables the level's flows wait on. Layout rows run from north to
 /// south: '.' a tile, 'S' the player's spawn (facing east), 'G' a glow tile, 'C' butterflies,
-/// 'E' the powered end tile, 'W' a raised wall, 'X' an exploding wall, ' ' no tile.
+/// 'E' the powered end tile, 'D' a mountain sprite's dialogue, 'W' a raised wall, 'X' an exploding wall, ' ' no tile.
 /// </summary>
 public abstract class LevelTest : WorldTest
 {
@@ -101,6 +101,11 @@ public abstract class LevelTest : WorldTest
                 Engine.SetField(end, "endTileOverlayUI", Prefab(end.gameObject, "Overlay"));
                 Engine.SetField(end, "giantShard", Prefab(end.gameObject, "Shard", Clips("Shard_Collected", "CollectAnimOver")));
                 break;
+            case 'D':
+                DialogueTileObject mountain = Art.Child<DialogueTileObject>(tile.gameObject, "MountainSprite");
+                Engine.SetField(mountain, "percentChanceToSpawn", 100);
+                Engine.SetField(mountain, "textToDisplay", "The mountain sprite hums.");
+                break;
             case 'W':
                 Art.Child<WallTileObject>(tile.gameObject, "Wall");
                 break;
@@ -193,6 +198,26 @@ public abstract class LevelTest : WorldTest
         RegisterLevel(name, layout, playerPrefab, extra);
         Application.LoadLevelAdditiveAsync(name);
         Engine.Run(1f);
+    }
+
+    /// <summary>
+    /// Starts the game and plays the giant's first level from the world map.
+    /// </summary>
+    protected void PlayFromWorldMap(string[] layout, System.Action<DataManager> beforeStart = null)
+    {
+        StartGame(data =>
+        {
+            data.SetDialogueFlag("Curiosity_first_visit");
+            if (beforeStart != null)
+            {
+                beforeStart(data);
+            }
+        });
+        RegisterLevel("CuriosityLevel1", layout);
+        Swipe(true);
+        Swipe(true);
+        TapInterceptor();
+        Assert.True(Engine.RunUntil(() => Level != null && Level.Player != null && Level.Player.hasControl, 15f));
     }
 
     protected void TapTile(TileRoot tile)
