@@ -7,7 +7,7 @@ using Xunit;
 /// Small test levels as their input: a layout of tiles under a LevelViewController, with the
 /// player's prefab and the clip tables the level's flows wait on. Layout rows run from north to
 /// south: '.' a tile, 'S' the player's spawn (facing east), 'G' a glow tile, 'C' butterflies,
-/// 'E' the powered end tile, 'D' a mountain sprite's dialogue, 'W' a raised wall, 'X' an exploding wall, ' ' no tile.
+/// 'E' the powered end tile, 'D' a mountain sprite's dialogue, 'W' a raised wall, 'H' a hill, 'X' an exploding wall, ' ' no tile.
 /// </summary>
 public abstract class LevelTest : WorldTest
 {
@@ -109,6 +109,9 @@ public abstract class LevelTest : WorldTest
             case 'W':
                 Art.Child<WallTileObject>(tile.gameObject, "Wall");
                 break;
+            case 'H':
+                Art.Child<HillTileObject>(tile.gameObject, "Hill");
+                break;
             case 'X':
                 ExplodingWallTileObject wall = Art.Child<ExplodingWallTileObject>(tile.gameObject, "ExplodingWall");
                 Engine.SetField(wall, "wallTileSetPrefab", Prefab(wall.gameObject, "WallVisual", Clips("Break", "OnExplodeAnimationOver")));
@@ -188,13 +191,15 @@ public abstract class LevelTest : WorldTest
 
     /// <summary>
     /// Loads the level on its own, as with no navigation manager ("debug mode"), with the
-    /// DataManager bound, and waits for the player's spawn to end.
+    /// DataManager and the popups bound, and waits for the player's spawn to end.
     /// </summary>
     protected void PlayAlone(string name, string[] layout, Func<MoveableObjectController> playerPrefab = null, Action<LevelViewController> extra = null)
     {
         giants = Services.Giants();
         Bind(Services.DataManager(giants));
-        Engine.RegisterPrefab(Scenes.HUD, () => Scenes.Hud(Scenes.HUD));
+        Bind(Services.Plain<PopupManager>("PopupManager"));
+        Bind(Services.NarrativeController());
+        Scenes.Register(giants);
         RegisterLevel(name, layout, playerPrefab, extra);
         Application.LoadLevelAdditiveAsync(name);
         Engine.Run(1f);
@@ -222,8 +227,13 @@ public abstract class LevelTest : WorldTest
 
     protected void TapTile(TileRoot tile)
     {
+        Tap(tile.transform);
+    }
+
+    protected void Tap(Transform target)
+    {
         Camera camera = GameObject.FindGameObjectWithTag("TargetingCamera").GetComponent<Camera>();
-        Input.Tap(camera.WorldToScreenPoint(tile.transform.position));
+        Input.Tap(camera.WorldToScreenPoint(target.position));
         Engine.Run(0.1f);
     }
 
