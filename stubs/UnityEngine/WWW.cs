@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW, AssetBundle and the download cache: real HTTP through HttpClient.
-// WWW.Redirect points a base URL (the S3 one the game names) at a server on this machine. An
-// asset bundle is a zip of named text or image assets.
+// WWW.Redirect points a base URL (the S3 one the game names) at a server on this machine. The
+// download cache keeps bundles by URL and version under Engine.DataPath. An asset bundle is a zip
+// of named text or image assets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +16,6 @@ namespace UnityEngine
     {
         private static readonly HttpClient client = new HttpClient();
         private static readonly Dictionary<string, string> redirects = new Dictionary<string, string>();
-        private static readonly Dictionary<string, KeyValuePair<int, byte[]>> cache = new Dictionary<string, KeyValuePair<int, byte[]>>();
         private readonly Task<KeyValuePair<string, byte[]>> request;
 
         public WWW(string url)
@@ -37,34 +37,32 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Serves a bundle from the cache when the same URL (its query aside) was cached at the
-        /// same version; downloads and caches it otherwise.
+        /// Serves a bundle from the download cache (files under Engine.DataPath) when the same URL,
+        /// its query aside, was cached at the same version; downloads and caches it otherwise.
         /// </summary>
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            string key = url.Split('?')[0];
-            KeyValuePair<int, byte[]> cached;
-            bool hit;
-            lock (cache)
+            string cached = CacheFile(url.Split('?')[0], version);
+            if (File.Exists(cached))
             {
-                hit = cache.TryGetValue(key, out cached) && cached.Key == version;
+                return new WWW(Task.FromResult(new KeyValuePair<string, byte[]>(null, File.ReadAllBytes(cached))));
             }
-            if (hit)
-            {
-                return new WWW(Task.FromResult(new KeyValuePair<string, byte[]>(null, cached.Value)));
-            }
-            return new WWW(FetchAndCache(Redirected(url), key, version));
+            return new WWW(FetchAndCache(Redirected(url), cached));
         }
 
-        private static async Task<KeyValuePair<string, byte[]>> FetchAndCache(string url, string key, int version)
+        private static string CacheFile(string key, int version)
+        {
+            byte[] hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(key));
+            return Path.Combine(Engine.DataPath, "Cache", Convert.ToHexString(hash) + "." + version);
+        }
+
+        private static async Task<KeyValuePair<string, byte[]>> FetchAndCache(string url, string cacheFile)
         {
             KeyValuePair<string, byte[]> result = await Fetch(url).ConfigureAwait(false);
             if (result.Key == null)
             {
-                lock (cache)
-                {
-                    cache[key] = new KeyValuePair<int, byte[]>(version, result.Value);
-                }
+                Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
+                File.WriteAllBytes(cacheFile, result.Value);
             }
             return result;
         }

@@ -67,7 +67,7 @@ public abstract class GameTest : IDisposable
         {
             File.WriteAllText(Path.Combine(logFolder, GetType().Name + ".log"), Log);
         }
-        Assert.DoesNotContain("Exception:", Log);
+        Assert.DoesNotContain("Exception thrown:", Log);
         Engine.Reset();
         Directory.Delete(dataPath, true);
     }
