@@ -160,3 +160,57 @@ public class WorldMapTests : WorldTest
         Assert.False(low.gameObject.activeSelf);
     }
 }
+
+public class DebugLevelsTests : WorldTest
+{
+    private void RegisterDebugLevels()
+    {
+        Engine.RegisterScene("Debug Levels", () =>
+        {
+            DebugLevelsViewController view = new GameObject("Debug Levels").AddComponent<DebugLevelsViewController>();
+            Art.Child<Canvas>(view.gameObject, "Canvas");
+            LevelSelectionCell cell = Engine.BuildPrefab(() =>
+            {
+                LevelSelectionCell prefab = new GameObject("Cell").AddComponent<LevelSelectionCell>();
+                Engine.SetField(prefab, "levelLabel", Art.Label(prefab.gameObject, "Level"));
+                Engine.SetField(prefab, "completionRateLabel", Art.Label(prefab.gameObject, "Rate"));
+                return prefab;
+            });
+            LevelSelectionHeader header = Engine.BuildPrefab(() =>
+            {
+                LevelSelectionHeader prefab = new GameObject("Header").AddComponent<LevelSelectionHeader>();
+                Engine.SetField(prefab, "headerLabel", Art.Label(prefab.gameObject, "Text"));
+                return prefab;
+            });
+            Engine.SetField(view, "levelsTable", Art.Child(view.gameObject, "Table").transform);
+            Engine.SetField(view, "cellPrefab", cell.gameObject);
+            Engine.SetField(view, "headerPrefab", header.gameObject);
+            Engine.SetField(view, "giantDataToUse", giants[0]);
+            Engine.SetField(view, "infoLabel", Art.Label(view.gameObject, "Info"));
+            Engine.SetField(view, "legendLabel", Art.Label(view.gameObject, "Legend"));
+            Engine.SetField(view, "devLevels", new string[] { "DevLevel" });
+        });
+    }
+
+    [Fact]
+    public void TheDebugLevelSelectorSetsCompletionRatesAndSavesThem()
+    {
+        StartGame();
+        RegisterDebugLevels();
+        ServiceLocator.Get<GiantsNavigationSceneManager>().PushScene("Debug Levels", "Loading", new DebugLevelsViewController.StateData());
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugLevelsViewController>() != null && Object.FindObjectOfType<LoadingViewController>() == null, 20f));
+        DebugLevelsViewController view = Object.FindObjectOfType<DebugLevelsViewController>();
+        LevelSelectionCell[] cells = view.GetComponentsInChildren<LevelSelectionCell>();
+
+        cells[1].HandleCompletionRateButtonPressed();
+        cells[1].HandleCompletionRateButtonPressed();
+        string rate = cells[1].CompletionRateText;
+        view.SaveChanges();
+        Assert.True(Engine.RunUntil(() => Started(), 20f));
+
+        Assert.Equal(1 + GiantsConstants.NUM_GIANTS * Services.LEVELS_PER_GIANT, cells.Length);
+        Assert.Equal("Partial", rate);
+        Assert.Equal(0.5f, Data.GetLevelCompletionPercentage(Giants.Curiosity, 0));
+        Assert.False(Data.IsLevelComplete(Giants.Joy, 0));
+    }
+}
