@@ -28,8 +28,11 @@ public class AdTests : GameTest
         bool preferredAfterOne = inHouse.HasPreferredIntersititial();
         ads.ShowInterstitialAd(results.Add);
         frame.OnAdButtonClicked();
+        Engine.Reset();
+        bool preferredInANewRun = StartAds().GetComponentInChildren<BRATEVELInterstitialService>().HasPreferredIntersititial();
 
         Assert.True(shown);
+        Assert.False(preferredInANewRun);
         Assert.False(frame.gameObject.activeSelf);
         Assert.False(preferredAfterOne);
         Assert.Equal(new[] { BRATEVELAdManager.AdDisplayResult.Bad, BRATEVELAdManager.AdDisplayResult.Good }, results.ToArray());

@@ -161,4 +161,21 @@ public class LevelTests : LevelTest
         Assert.Equal(1, Level.LevelModel.GetTileCoordinate(PlayerTile).y);
         Assert.NotEqual(0, Level.LevelModel.GetTileCoordinate(PlayerTile).x);
     }
+
+    [Fact]
+    public void TheHudResetButtonRestartsTheLevelAndQuitGoesBackWithoutACompletion()
+    {
+        PlayFromWorldMap(new[] { "S.GE" });
+        LevelHUD hud = Level.GetComponentInChildren<LevelHUD>();
+        Walk(Tile(2, 0));
+
+        hud.OnResetButtonPressed();
+        Engine.Run(2f);
+        TileRoot afterReset = PlayerTile;
+        hud.OnQuitButtonPressed();
+        Assert.True(Engine.RunUntil(() => Started(), 20f));
+
+        Assert.Equal(Tile(0, 0), afterReset);
+        Assert.False(Data.IsLevelComplete(Giants.Curiosity, 0));
+    }
 }
