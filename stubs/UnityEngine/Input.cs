@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Input and the device: touches and keys are fed through Tap, Swipe and
-// PressKey (the device's part), one frame at a time; a tap also clicks the topmost
-// IPointerClickHandler under it (the EventSystem's part). The location service reports a
-// location set with LocationService.SetDeviceLocation.
+// PressKey (the device's part), one frame at a time. A finger lifted where it went down also
+// clicks the topmost IPointerClickHandler under it (the EventSystem's part); a drag does not. The
+// location service reports a location set with LocationService.SetDeviceLocation.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -44,6 +44,8 @@ namespace UnityEngine
     {
         private static readonly Queue<Touch[]> scheduled = new Queue<Touch[]>();
         private static readonly Queue<KeyCode> keys = new Queue<KeyCode>();
+        private static readonly Dictionary<int, Vector2> pressed = new Dictionary<int, Vector2>();
+        private const float DRAG_THRESHOLD = 10f;
         private static Touch[] current = new Touch[0];
         private static KeyCode keyDown = KeyCode.None;
         private static LocationService locationService = new LocationService();
@@ -124,7 +126,12 @@ namespace UnityEngine
             keyDown = keys.Count > 0 ? keys.Dequeue() : KeyCode.None;
             foreach (Touch touch in current)
             {
-                if (touch.phase == TouchPhase.Ended)
+                Vector2 start;
+                if (touch.phase == TouchPhase.Began)
+                {
+                    pressed[touch.fingerId] = touch.position;
+                }
+                else if (touch.phase == TouchPhase.Ended && pressed.TryGetValue(touch.fingerId, out start) && (touch.position - start).magnitude <= DRAG_THRESHOLD)
                 {
                     EventSystem.Click(touch.position);
                 }
@@ -135,6 +142,7 @@ namespace UnityEngine
         {
             scheduled.Clear();
             keys.Clear();
+            pressed.Clear();
             current = new Touch[0];
             keyDown = KeyCode.None;
             locationService = new LocationService();
