@@ -1,9 +1,9 @@
 // Stand-in for the Chartboost SDK (Chartboost, CBLocation, CBImpressionError). The ad service is
 // not rebuilt: by default it has no ad, so caching fails through the SDK's failure event and
-// showing answers as the SDK does when nothing is loaded. Only a test's own call to GiveTestAds(true)
-// makes caching succeed; a cached interstitial then shows and is closed by the viewer, a cached
-// rewarded video is displayed, completed and dismissed, each event a frame later as the SDK sends
-// them.
+// showing answers as the SDK does when nothing is loaded. Only a test's own call to
+// GiveTestAds(true) makes caching succeed; a cached interstitial then shows and is closed or
+// clicked by the viewer, a cached rewarded video is displayed, completed and dismissed, each
+// event a frame later as the SDK sends them.
 using System;
 using UnityEngine;
 
@@ -38,15 +38,18 @@ namespace ChartboostSDK
         public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
 
         private static bool adsAvailable;
+        private static bool viewerClicks;
         private static bool interstitialCached;
         private static bool videoCached;
 
         /// <summary>
-        /// A test's call: whether the ad network has ads to give from now on.
+        /// A test's call: whether the ad network has ads to give from now on, and whether the
+        /// viewer clicks a shown interstitial rather than closing it.
         /// </summary>
-        public static void GiveTestAds(bool available)
+        public static void GiveTestAds(bool available, bool clicks = false)
         {
             adsAvailable = available;
+            viewerClicks = clicks;
             interstitialCached &= available;
             videoCached &= available;
         }
@@ -76,11 +79,12 @@ namespace ChartboostSDK
                 return;
             }
             interstitialCached = false;
+            Action<CBLocation> viewerAction = viewerClicks ? didClickInterstitial : didCloseInterstitial;
             Engine.Post(() =>
             {
-                if (didCloseInterstitial != null)
+                if (viewerAction != null)
                 {
-                    didCloseInterstitial(location);
+                    viewerAction(location);
                 }
             });
         }

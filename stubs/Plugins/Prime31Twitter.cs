@@ -41,13 +41,6 @@ namespace Prime31
             }
         }
 
-        internal static void TweetSheetCompleted(bool didSucceed)
-        {
-            if (tweetSheetCompletedEvent != null)
-            {
-                tweetSheetCompletedEvent(didSucceed);
-            }
-        }
     }
 
     public static class TwitterCombo

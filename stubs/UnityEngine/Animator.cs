@@ -35,11 +35,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 
-        public AnimationClip[] animationClips
-        {
-            get { return new List<AnimationClip>(clips.Values).ToArray(); }
-        }
-
         /// <summary>
         /// The clip that the trigger starts; the clip of the empty trigger is the entry state,
         /// played whenever the animator is enabled.
@@ -94,13 +89,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            bools.TryGetValue(name, out value);
-            return value;
         }
 
         private void Update()

@@ -37,7 +37,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
@@ -49,15 +48,12 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The device: vibration is only counted.
+    /// The device: it has no motor to vibrate.
     /// </summary>
     public static class Handheld
     {
-        public static int Vibrations;
-
         public static void Vibrate()
         {
-            Vibrations++;
         }
     }
 }

@@ -12,11 +12,6 @@ namespace UnityEngine
             get { return clipFrequency; }
         }
 
-        public int samples
-        {
-            get { return clipSamples; }
-        }
-
         public float length
         {
             get { return (float)clipSamples / clipFrequency; }

@@ -6,8 +6,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public float depth;
         public Color backgroundColor = Color.black;
         private Rect viewport = new Rect(0f, 0f, 1f, 1f);
 

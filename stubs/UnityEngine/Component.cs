@@ -140,9 +140,5 @@ namespace UnityEngine
             return (T)Engine.NewInstance(typeof(T));
         }
 
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Engine.NewInstance(type);
-        }
     }
 }

@@ -103,11 +103,6 @@ namespace UnityEngine
             get { return done; }
         }
 
-        public float progress
-        {
-            get { return done ? 1f : 0f; }
-        }
-
         bool IYieldWait.Done
         {
             get { return done; }

@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position;
-        public GameObject pointerPress;
     }
 
     public static class EventSystem
@@ -50,7 +49,7 @@ namespace UnityEngine.EventSystems
             }
             if (best != null)
             {
-                best.OnPointerClick(new PointerEventData { position = screenPoint, pointerPress = (best as Component).gameObject });
+                best.OnPointerClick(new PointerEventData { position = screenPoint });
             }
         }
     }

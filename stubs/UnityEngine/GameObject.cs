@@ -234,16 +234,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.name == name && go.activeInHierarchy)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
     }
 }

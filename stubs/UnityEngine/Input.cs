@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None, Escape, LeftAlt, Return, Space }
+    public enum KeyCode { None, Escape, LeftAlt }
 
     public struct Touch
     {

@@ -216,7 +216,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+            if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
             {
                 return false;
             }
@@ -245,7 +245,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            return t.IsSerializable || t.Namespace == "UnityEngine";
+            return t.IsDefined(typeof(SerializableAttribute), false) || t.Namespace == "UnityEngine";
         }
 
         private static object Copy(object value, Dictionary<object, object> map)
@@ -283,7 +283,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (!t.IsSerializable)
+            if (!t.IsDefined(typeof(SerializableAttribute), false))
             {
                 return value;
             }

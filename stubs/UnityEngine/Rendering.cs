@@ -60,8 +60,6 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        private static readonly Dictionary<string, Vector4> globals = new Dictionary<string, Vector4>();
-
         public static Shader Find(string name)
         {
             Shader shader = new Shader();
@@ -69,16 +67,11 @@ namespace UnityEngine
             return shader;
         }
 
+        /// <summary>
+        /// Nothing is rendered, so no shader reads it.
+        /// </summary>
         public static void SetGlobalVector(string name, Vector4 vec)
         {
-            globals[name] = vec;
-        }
-
-        public static Vector4 GetGlobalVector(string name)
-        {
-            Vector4 value;
-            globals.TryGetValue(name, out value);
-            return value;
         }
     }
 
@@ -104,19 +97,6 @@ namespace UnityEngine
             return value;
         }
 
-        public Texture GetTexture(string name)
-        {
-            Texture value;
-            textures.TryGetValue(name, out value);
-            return value;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            Vector4 value;
-            vectors.TryGetValue(name, out value);
-            return value;
-        }
     }
 
     public class Texture : Object
@@ -140,11 +120,6 @@ namespace UnityEngine
         public Color[] GetPixels()
         {
             return (Color[])Pixels.Clone();
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return Pixels[y * width + x];
         }
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
@@ -184,11 +159,6 @@ namespace UnityEngine
             encoded = data;
             pixels = null;
             return true;
-        }
-
-        public byte[] EncodeToPNG()
-        {
-            return encoded;
         }
 
         private Color[] Pixels

@@ -35,11 +35,6 @@ namespace UnityEngine
             get { return elapsed - levelLoad; }
         }
 
-        public static int frameCount
-        {
-            get { return Engine.FrameCount; }
-        }
-
         internal static void Advance(float deltaTime)
         {
             delta = deltaTime;

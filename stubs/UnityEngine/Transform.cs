@@ -24,12 +24,6 @@ namespace UnityEngine
             set { localScl = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localEuler; }
-            set { localEuler = value; }
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
@@ -47,11 +41,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get { return parentTransform == null ? this : parentTransform.root; }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -60,11 +49,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -105,11 +89,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             localEuler += eulers;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
         public void SetAsFirstSibling()

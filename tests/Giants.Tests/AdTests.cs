@@ -52,18 +52,21 @@ public class AdTests : GameTest
     }
 
     [Fact]
-    public void ARewardedVideoIsAnsweredByChartboostOnlyWhenItHasAnAd()
+    public void ChartboostAnswersAVideoOrAClickedInterstitialOnlyWhenItHasAnAd()
     {
         BRATEVELAdManager ads = StartAds();
+        ads.interstitialAdServices.RemoveAt(0);
         ads.ShowVideoAd(results.Add);
         Engine.Frame(0.1f);
-        Chartboost.GiveTestAds(true);
+        Chartboost.GiveTestAds(true, true);
         ads.CacheVideoAd();
+        ads.CacheInterstitialAd();
         ads.ShowVideoAd(results.Add);
+        ads.ShowInterstitialAd(results.Add);
         Engine.Frame(0.1f);
         Chartboost.GiveTestAds(false);
 
-        Assert.Equal(new[] { BRATEVELAdManager.AdDisplayResult.None, BRATEVELAdManager.AdDisplayResult.Good }, results.ToArray());
+        Assert.Equal(new[] { BRATEVELAdManager.AdDisplayResult.None, BRATEVELAdManager.AdDisplayResult.Good, BRATEVELAdManager.AdDisplayResult.Good }, results.ToArray());
     }
 
     [Fact]
