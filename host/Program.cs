@@ -5,6 +5,7 @@
 // of the input or on "quit".
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
@@ -18,8 +19,9 @@ public static class Program
     public static void Main(string[] args)
     {
         GiantData[] giants = Services.Giants();
+        List<MonoBehaviour> services = Services.All(giants);
         Scenes.Register(giants);
-        Engine.RegisterScene(BOOT, () => Scenes.BuildBoot(Services.All(giants)));
+        Engine.RegisterScene(BOOT, () => Scenes.BuildBoot(services));
         Application.LoadLevelAdditiveAsync(BOOT);
         Console.WriteLine("Starting the game.");
 
@@ -45,6 +47,9 @@ public static class Program
             if (!started && (Started() || clock.Elapsed.TotalSeconds > START_TIMEOUT_SECONDS))
             {
                 started = true;
+                Console.WriteLine("Services initialized: " + string.Join(", ", services.FindAll(Running).ConvertAll(service => service.GetType().Name)));
+                LoadingViewController loading = ServiceLocator.Get<GiantsNavigationSceneManager>().CachedLoadingScene;
+                Console.WriteLine("Scenes preloaded: " + (loading != null ? loading.name : "none"));
                 Console.WriteLine(Started() ? "World Map is displayed; the console is open." : "The world map did not appear; the console is open.");
             }
             string line;
@@ -73,6 +78,18 @@ public static class Program
             last = now;
             Thread.Sleep(TimeSpan.FromSeconds(FRAME_SECONDS));
         }
+    }
+
+    private static bool Running(MonoBehaviour prefab)
+    {
+        foreach (MonoBehaviour running in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        {
+            if (running.GetType() == prefab.GetType())
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     /// <summary>
