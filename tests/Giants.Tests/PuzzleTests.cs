@@ -114,6 +114,24 @@ public class PuzzleTests : PuzzleTest
     }
 
     [Fact]
+    public void AnUnorderedSwitchGroupOpensItsBlockersOnceEverySwitchIsOn()
+    {
+        PlayAlone("AnyOrder", new[] { ". .", "S..." }, null, level =>
+        {
+            SwitchGroup group = On<SwitchGroup>(Tile(0, 0), "Group");
+            Engine.SetField(group, "switchesInGroup", new List<SwitchTileObject> { Switch(Tile(0, 1)), Switch(Tile(2, 1)) });
+            Engine.SetField(group, "unlockables", new List<AbstractPowerable> { Spikes(Tile(3, 0), PowerState.On) });
+        });
+
+        Walk(Tile(2, 1));
+        bool openAfterOne = !Tile(3, 0).IsOccupied;
+        Walk(Tile(0, 1));
+
+        Assert.False(openAfterOne);
+        Assert.False(Tile(3, 0).IsOccupied);
+    }
+
+    [Fact]
     public void ABlockIsPushedAndPulledAlongItsAxisAndHillsStopIt()
     {
         PlayAlone("Push", new[] { "S...H" }, null, level => Spawner(Tile(2, 0), Block(), MoveDirection.None));
