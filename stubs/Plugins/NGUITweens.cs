@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 [Serializable]
 public class EventDelegate
@@ -203,7 +202,7 @@ public class TweenPosition : UITweener
 }
 
 /// <summary>
-/// Fades the alpha of the object's sprite renderer, or else of its UI graphic.
+/// Fades the alpha of the object's sprite renderer.
 /// </summary>
 public class TweenAlpha : UITweener
 {
@@ -212,28 +211,13 @@ public class TweenAlpha : UITweener
 
     public float value
     {
-        get
-        {
-            SpriteRenderer sprite = GetComponent<SpriteRenderer>();
-            Graphic graphic = GetComponent<Graphic>();
-            return sprite != null ? sprite.color.a : (graphic != null ? graphic.color.a : 1f);
-        }
+        get { return GetComponent<SpriteRenderer>().color.a; }
         set
         {
             SpriteRenderer sprite = GetComponent<SpriteRenderer>();
-            if (sprite != null)
-            {
-                Color c = sprite.color;
-                c.a = value;
-                sprite.color = c;
-            }
-            Graphic graphic = GetComponent<Graphic>();
-            if (graphic != null)
-            {
-                Color c = graphic.color;
-                c.a = value;
-                graphic.color = c;
-            }
+            Color c = sprite.color;
+            c.a = value;
+            sprite.color = c;
         }
     }
 
