@@ -19,7 +19,8 @@ public interface ITileOccupant
 
 /// <summary>
 /// A tile of the level. It holds one occupant at a time: a claim by another claimant is refused
-/// until the occupant releases it, and claiming or releasing twice is the same as once. Reaching
+/// until the occupant releases it or is destroyed, and claiming or releasing twice is the same as
+/// once. Reaching
 /// and leaving the tile are passed on to the ITileListeners among its children.
 /// </summary>
 public class TileRoot : MonoBehaviour, IPointerClickHandler
@@ -28,9 +29,9 @@ public class TileRoot : MonoBehaviour, IPointerClickHandler
 
 	public event TileTouchedEventDelegate OnTileTouched;
 
-	private object occupant;
+	private Object occupant;
 
-	public object Occupant
+	public Object Occupant
 	{
 		get { return occupant; }
 	}
@@ -40,12 +41,12 @@ public class TileRoot : MonoBehaviour, IPointerClickHandler
 		get { return occupant != null; }
 	}
 
-	public bool CanClaimTile(object claimant)
+	public bool CanClaimTile(Object claimant)
 	{
 		return occupant == null || occupant == claimant;
 	}
 
-	public void ClaimTile(object claimant)
+	public void ClaimTile(Object claimant)
 	{
 		if (CanClaimTile(claimant))
 		{
@@ -53,7 +54,7 @@ public class TileRoot : MonoBehaviour, IPointerClickHandler
 		}
 	}
 
-	public void UnclaimTile(object claimant)
+	public void UnclaimTile(Object claimant)
 	{
 		if (claimant != null && occupant == claimant)
 		{

@@ -206,19 +206,30 @@ public class EnemyTests : PuzzleTest
     }
 
     [Fact]
-    public void AfterALevelResetEveryEnemyIsBackOnItsSpawnTileAndPatrolling()
+    public void AfterALevelResetEverySpawnedPieceIsBackOnItsTileAndEnemiesPatrolTheirWholePath()
     {
-        PlayAlone("ResetEnemies", new[] { "....", "S..." }, null, level =>
-            Patrol<PatrollingGuardController>(Tile(1, 1), PatrollingObjectController.PatrolBehaviour.PingPong, Tile(1, 1), Tile(3, 1)));
+        PlayAlone("ResetPieces", new[] { "....", "....", "S..." }, null, level =>
+        {
+            Patrol<PatrollingWallController>(Tile(1, 2), PatrollingObjectController.PatrolBehaviour.Loop, Tile(1, 2), Tile(3, 2));
+            Patrol<PatrollingGuardController>(Tile(1, 1), PatrollingObjectController.PatrolBehaviour.PingPong, Tile(1, 1), Tile(3, 1));
+            Spawner(Tile(2, 0), BreakableWall(), MoveDirection.West);
+            Spawner(Tile(3, 0), Block(), MoveDirection.None);
+        });
         PatrollingGuardController first = Object.FindObjectOfType<PatrollingGuardController>();
 
         CmdSystem.Execute("reset");
         Level.GetComponentInChildren<LevelHUD>().ContinueButtonPressed();
         Assert.True(Engine.RunUntil(() => first == null && Object.FindObjectOfType<PatrollingGuardController>() != null, 3f, 1f / 60f));
-        MoveableObject guard = Object.FindObjectOfType<PatrollingGuardController>().GetComponent<MoveableObject>();
+        HashSet<TileRoot> visits = new HashSet<TileRoot>();
+        foreach (PatrollingObjectController enemy in Object.FindObjectsOfType<PatrollingObjectController>())
+        {
+            enemy.GetComponent<MoveableObject>().OnReachedTileEvent += tile => visits.Add(tile);
+        }
+        Engine.Run(6f);
 
-        Assert.Equal(Tile(1, 1), guard.CurrentTileRoot);
-        Assert.True(guard.IsMoving);
-        Assert.Single(Object.FindObjectsOfType<PatrollingGuardController>());
+        Assert.Equal(Object.FindObjectOfType<BreakableWall>(), Tile(2, 0).Occupant);
+        Assert.Equal(Tile(3, 0), Object.FindObjectOfType<PushableTileObject>().CurrentTile);
+        Assert.Superset(new HashSet<TileRoot> { Tile(1, 1), Tile(3, 1), Tile(1, 2), Tile(3, 2) }, visits);
+        Assert.Equal(2, Object.FindObjectsOfType<PatrollingObjectController>().Length);
     }
 }
