@@ -52,7 +52,8 @@ public class SceneManager : MonoBehaviour {
 
     /// <summary>
     /// Shows the loading scene, hides and keeps or unloads the current one, loads or shows the
-    /// next, creates and displays it after its Start, hides the loading scene, then calls back.
+    /// next and creates it after its Start, hides the loading scene, displays the next (its
+    /// transition in), then calls back.
     /// </summary>
     private IEnumerator TransitionCoroutine(string sceneID, string sceneName, string loadingSceneName, object inputData, SceneLoadedCallback sceneLoadedDelegate) {
         Scene loadingScene = string.IsNullOrEmpty(loadingSceneName) ? null : GetSceneForID(loadingSceneName);
@@ -85,12 +86,12 @@ public class SceneManager : MonoBehaviour {
         }
         currentScene = nextScene;
         nextScene.sceneRoot.OnViewCreate(inputData);
-        yield return StartCoroutine(nextScene.sceneRoot.OnViewDisplay());
 
         if (loadingScene != null) {
             yield return StartCoroutine(loadingScene.sceneRoot.OnViewHide());
             HideScene(loadingScene);
         }
+        yield return StartCoroutine(nextScene.sceneRoot.OnViewDisplay());
 
         if (sceneLoadedDelegate != null) {
             sceneLoadedDelegate();

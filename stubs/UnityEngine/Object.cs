@@ -260,7 +260,7 @@ namespace UnityEngine
                 object mapped;
                 return map.TryGetValue(value, out mapped) ? mapped : value;
             }
-            if (t.IsPrimitive || t.IsEnum || value is string || t.Namespace == "UnityEngine")
+            if (t.IsPrimitive || t.IsEnum || value is string || (t.Namespace == "UnityEngine" && !t.IsArray))
             {
                 return value;
             }

@@ -52,9 +52,13 @@ public class WorldMapTests : WorldTest
 
         TapInterceptor();
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<NebulaController>() != null, 10f));
+        NebulaStar star = Find<NebulaStar>(Object.FindObjectOfType<NebulaController>(), "Star1");
         Assert.True(Engine.RunUntil(() => NarratorLine() == "The wonder grows stronger.", 20f));
         FinishNarration();
 
+        Assert.True(Find<Transform>(star, "Low").gameObject.activeSelf && Find<Transform>(star, "Med").gameObject.activeSelf);
+        Assert.False(Find<Transform>(star, "High").gameObject.activeSelf);
+        Assert.False(Find<Transform>(Resources.Load<GameObject>("CuriosityNebula").transform, "Low").gameObject.activeSelf);
         Assert.Equal(0.75f, Data.GetLevelCompletionPercentage(Giants.Curiosity, 0));
         Assert.Equal(LevelCompletionTier.Med, Data.GetLevelCompletionTier(giants[0].levels[0]));
         Assert.Equal(1, Data.NumCompletedLevels(Giants.Curiosity));
@@ -93,6 +97,7 @@ public class WorldMapTests : WorldTest
         TapInterceptor();
 
         Assert.True(Engine.RunUntil(() => NarratorLine() == "The light fills the sky.", 40f));
+        Assert.Null(Object.FindObjectOfType<LoadingViewController>());
         FinishNarration();
         Assert.True(Engine.RunUntil(() => NarratorLine() == "Every giant is awake.", 20f));
         FinishNarration();

@@ -38,7 +38,7 @@ public abstract class WorldTest : GameTest
             Engine.Frame(0.1f);
             beforeStart(Data);
         }
-        Assert.True(Engine.RunUntil(() => Started(), 30f));
+        Assert.True(Engine.RunUntil(() => Started() && Engine.GetField<bool>(map, "shouldAcceptUserInput"), 30f));
     }
 
     protected static bool Started()
