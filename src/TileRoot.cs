@@ -20,8 +20,7 @@ public interface ITileOccupant
 /// <summary>
 /// A tile of the level. It holds one occupant at a time: a claim by another claimant is refused
 /// until the occupant releases it or is destroyed, and claiming or releasing twice is the same as
-/// once. Reaching
-/// and leaving the tile are passed on to the ITileListeners among its children.
+/// once. Reaching and leaving the tile are passed on to the ITileListeners among its children.
 /// </summary>
 public class TileRoot : MonoBehaviour, IPointerClickHandler
 {
