@@ -152,7 +152,10 @@ public class ChartboostAdService : BaseBRATEVELAdService, IXMGInterstitialAdServ
     /// </summary>
     /// <param name="location">The location of the ad. In the future if we want to differentiate, this will help.</param>
     void CB_DidClickInterstitial(CBLocation location) {
-        if(interstitialDelegate != null) { interstitialDelegate(BRATEVELAdManager.AdDisplayResult.Good); }
+        if(interstitialDelegate != null) {
+            interstitialDelegate(BRATEVELAdManager.AdDisplayResult.Good);
+            interstitialDelegate = null;
+        }
     }
 
     /// <summary>
@@ -160,7 +163,10 @@ public class ChartboostAdService : BaseBRATEVELAdService, IXMGInterstitialAdServ
     /// </summary>
     /// <param name="location">The location of the ad. In the future if we want to differentiate, this will help.</param>
     void CB_DidCloseInterstitial(CBLocation location) {
-        if(interstitialDelegate != null) { interstitialDelegate(BRATEVELAdManager.AdDisplayResult.Bad); }
+        if(interstitialDelegate != null) {
+            interstitialDelegate(BRATEVELAdManager.AdDisplayResult.Bad);
+            interstitialDelegate = null;
+        }
     }
 
     /// <summary>
@@ -169,7 +175,10 @@ public class ChartboostAdService : BaseBRATEVELAdService, IXMGInterstitialAdServ
     /// <param name="location">The location of the ad. In the future if we want to differentiate, this will help.</param>
     void CB_DidFailToLoadInterstitial(CBLocation location, CBImpressionError error) {
         DebugUtils.LogError("Chartboost interstitial load error: " + error);
-        if(interstitialDelegate != null) { interstitialDelegate(BRATEVELAdManager.AdDisplayResult.Error); }
+        if(interstitialDelegate != null) {
+            interstitialDelegate(BRATEVELAdManager.AdDisplayResult.Error);
+            interstitialDelegate = null;
+        }
     }
     #endregion
     #region Video

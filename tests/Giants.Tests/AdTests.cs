@@ -70,6 +70,22 @@ public class AdTests : GameTest
     }
 
     [Fact]
+    public void AChartboostInterstitialAnswersOnlyItsOwnShowing()
+    {
+        BRATEVELAdManager ads = StartAds();
+        ads.interstitialAdServices.RemoveAt(0);
+        Chartboost.GiveTestAds(true);
+        ads.CacheInterstitialAd();
+        ads.ShowInterstitialAd(results.Add);
+        Engine.Frame(0.1f);
+        Chartboost.GiveTestAds(false);
+        ads.CacheInterstitialAd();
+        Engine.Frame(0.1f);
+
+        Assert.Equal(new[] { BRATEVELAdManager.AdDisplayResult.Bad }, results.ToArray());
+    }
+
+    [Fact]
     public void DisplayTimesSurviveANewManagerAndOldOnesAreDropped()
     {
         int now = DateUtils.UnixTime();
