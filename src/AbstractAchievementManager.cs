@@ -33,6 +33,7 @@ public abstract class AbstractAchievementManager
         Dictionary<string, int> achievementProg = LoadAchievements();
 
         achievements = new List<Goal>();
+        List<Goal> completedGoals = new List<Goal>();
         foreach (Dictionary<string, object> achievementDict in achievementList)
         {
             Goal newGoal = CreateAchievement(achievementDict, additionalData);
@@ -48,11 +49,12 @@ public abstract class AbstractAchievementManager
                     newGoal.CurrentProgress = achievementProg[newGoal.ID];
                 }
 
-                // An already-completed goal is reported once, which also rewrites the save, and is
-                // never set up or subscribed. Only unfinished goals get Setup and event handlers.
+                // An already-completed goal is reported once all goals are built, which also rewrites
+                // the save, and is never set up or subscribed. Only unfinished goals get Setup and
+                // event handlers.
                 if(newGoal.IsCompleted)
                 {
-                    GoalProgressCallback(newGoal);
+                    completedGoals.Add(newGoal);
                 }
                 else
                 {
@@ -63,6 +65,11 @@ public abstract class AbstractAchievementManager
                 achievements.Add(newGoal);
             }
 
+        }
+
+        foreach (Goal completedGoal in completedGoals)
+        {
+            GoalProgressCallback(completedGoal);
         }
     }
 

@@ -211,19 +211,30 @@ public class DataManagerTests : GameTest
         List<Dictionary<string, object>> list = new List<Dictionary<string, object>>
         {
             new Dictionary<string, object> { { "id", "walker" }, { "required", 3 } },
+            new Dictionary<string, object> { { "id", "climber" }, { "required", 2 } },
         };
         List<string> reports = new List<string>();
         Achievements first = new Achievements((id, current, required) => reports.Add(id + " " + current + "/" + required));
         first.SetUpAchievements(list, null);
         first.Goal(0).Count();
         first.Goal(0).Count();
+        first.Goal(1).Count();
 
         Engine.Reset();
         Achievements second = new Achievements(null);
         second.SetUpAchievements(list, null);
         second.Goal(0).Count();
 
-        Assert.Equal(new[] { "walker 1/3", "walker 2/3" }, reports.ToArray());
+        // A goal that loads completed is reported, and the save rewritten, with every goal built.
+        Engine.Reset();
+        new Achievements(null).SetUpAchievements(list, null);
+        Engine.Reset();
+        Achievements fourth = new Achievements(null);
+        fourth.SetUpAchievements(list, null);
+
+        Assert.Equal(new[] { "walker 1/3", "walker 2/3", "climber 1/2" }, reports.ToArray());
         Assert.True(second.Goal(0).IsCompleted);
+        Assert.True(fourth.Goal(0).IsCompleted);
+        Assert.Equal(1, fourth.Goal(1).CurrentProgress);
     }
 }
