@@ -107,7 +107,9 @@ public static class Services
         {
             BRATEVELAdManager manager = new GameObject("BRATEVELAdManager").AddComponent<BRATEVELAdManager>();
             BRATEVELInterstitialService inHouse = Art.Child<BRATEVELInterstitialService>(manager.gameObject, "BRATEVELInterstitialService");
-            Engine.SetField(inHouse, "AdFrame", Art.Child<BRATEVELAdFrame>(inHouse.gameObject, "AdFrame"));
+            BRATEVELAdFrame adFrame = Art.Child<BRATEVELAdFrame>(inHouse.gameObject, "AdFrame");
+            Engine.SetField(adFrame, "adImage", Art.Child<Image>(adFrame.gameObject, "AdImage"));
+            Engine.SetField(inHouse, "AdFrame", adFrame);
             Engine.SetField(inHouse, "maxPreferredInterstitials", 1);
             ChartboostAdService chartboost = Art.Child<ChartboostAdService>(manager.gameObject, "ChartboostAdService");
             UnityAdService unityAds = Art.Child<UnityAdService>(manager.gameObject, "UnityAdService");

@@ -212,9 +212,10 @@ public class AssetBundleInfo : ISerialized
     /// <param name="assetBundleVariantTypeString">Asset bundle variant type string.</param>
     public List<Dictionary<string, string>> GetFilesForVariant(string assetBundleVariantTypeString)
     {
-        // The header must equal the given string exactly, with case counted.
+        // The header must equal the given string exactly, with case counted. A variant not in the
+        // list has no files.
         AssetBundleVariant bundle = bundleVariants.Find((obj) => obj.BundleHeader == assetBundleVariantTypeString);
-        return bundle.files;
+        return bundle != null ? bundle.files : new List<Dictionary<string, string>>();
     }
 
     /// <summary>

@@ -367,8 +367,8 @@ public class AssetBundleManager : IAssetBundleManager, IImageLoader
         foreach (AssetBundleInfo bundle in bundles)
         {
             // The determiner runs once per bundle on every rebuild. It must therefore be set
-            // before any manifest is parsed, and it must return a header that exists in that
-            // bundle's variants.
+            // before any manifest is parsed; a header that is not among that bundle's variants
+            // maps none of its files.
             List<Dictionary<string, string>> files = bundle.GetFilesForVariant(determineAssetVariantMethod(bundle.variantType));
             foreach (Dictionary<string, string> file in files)
             {
@@ -420,11 +420,18 @@ public class AssetBundleManager : IAssetBundleManager, IImageLoader
         {
             if (error == null)
             {
-                // The in-memory and saved manifests are replaced only on success; on error, the
-                // copy loaded from disk stays in use. dlDone runs in both cases and gets null on
-                // success.
-                ParseManifestFile(downloadedItem);
-                SaveManifestDataToDisk();
+                // The in-memory and saved manifests are replaced only when the server copy parses;
+                // otherwise the copy loaded from disk stays in use. dlDone runs in every case and
+                // gets null on success, else the download or parse error.
+                try
+                {
+                    ParseManifestFile(downloadedItem);
+                    SaveManifestDataToDisk();
+                }
+                catch (System.Exception parseError)
+                {
+                    error = parseError;
+                }
             }
             dlDone(error);
         }, progressCallback);
@@ -453,10 +460,11 @@ public class AssetBundleManager : IAssetBundleManager, IImageLoader
     /// <param name="json">Json.</param>
     private void ParseManifestFile(string json)
     {
-        // Every info is replaced by a new one marked not downloaded. After a re-parse, loaded
-        // AssetBundle objects are no longer referenced here, and fileNameToBundleMap comes back
-        // empty until bundles are downloaded again.
-        assetBundles.Clear();
+        // Once the whole manifest has parsed, every info is replaced by a new one marked not
+        // downloaded; a manifest that fails to parse leaves the current infos as they are. After a
+        // re-parse, loaded AssetBundles are unloaded, and fileNameToBundleMap comes back empty
+        // until bundles are downloaded again.
+        Dictionary<string, AssetBundleInfo> parsedAssetBundles = new Dictionary<string, AssetBundleInfo>();
         Dictionary<string, object> manifestDict = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
         List<object> assetBundlesJson = DictUtils.AssertValueForKey<List<object>>(manifestDict, "bundles");
         int count = assetBundlesJson.Count;
@@ -467,12 +475,14 @@ public class AssetBundleManager : IAssetBundleManager, IImageLoader
             // well as the saved copy.
             nextAssetBundle.Deserialize(MiniJSON.Json.Deserialize(assetBundlesJson[i] as string) as Dictionary<string, object>);
             // When names repeat, the later entry replaces the earlier one after the warning.
-            if (assetBundles.ContainsKey(nextAssetBundle.name))
+            if (parsedAssetBundles.ContainsKey(nextAssetBundle.name))
             {
                 Debug.LogWarning("Warning! Duplicate asset bundle names detected for name: " + nextAssetBundle.name);
             }
-            assetBundles[nextAssetBundle.name] = nextAssetBundle;
+            parsedAssetBundles[nextAssetBundle.name] = nextAssetBundle;
         }
+        UnloadAssetBundles();
+        assetBundles = parsedAssetBundles;
         BuildFileToBundleMap();
     }
 
@@ -485,7 +495,11 @@ public class AssetBundleManager : IAssetBundleManager, IImageLoader
     private void DownloadBundle(AssetBundleInfo bundleInfo, DownloadProgressDelegate progressCallback, BundleDownloadDoneDelegate dlDone)
     {
         string platformFolder = string.Empty;
+#if UNITY_IOS
+        platformFolder = "iOS";
+#else
         platformFolder = "Android";
+#endif
         string fileType = determineAssetVariantMethod(bundleInfo.variantType);
         // Example: name "icons", determiner result "x2", bundleVersion "3" gives
         // "AssetBundles/3/Android/icons_x2.assetbundle".

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class BRATEVELAdFrame : MonoBehaviour {
+    [SerializeField]
     private Image adImage;
 
     public Sprite AdImageSprite {

@@ -75,6 +75,7 @@ public sealed class BRATEVELSaveLoadUtils {
         ICryptoTransform cTransform = rDel.CreateEncryptor();
         // Transform data
         byte [] resultArray = cTransform.TransformFinalBlock(tEnc, 0, tEnc.Length);
+        cTransform.Dispose();
         // Return the Base64 string
         return Convert.ToBase64String(resultArray, 0, resultArray.Length);
     }
@@ -87,6 +88,7 @@ public sealed class BRATEVELSaveLoadUtils {
         ICryptoTransform cTransform = rDel.CreateDecryptor();
         // Transform data
         byte [] resultArray = cTransform.TransformFinalBlock(tDec, 0, tDec.Length);
+        cTransform.Dispose();
         // Return string value.
         return Encoding.UTF8.GetString(resultArray);
     }

@@ -114,6 +114,11 @@ public class CVar
                 floatValue = integerValue;
                 this.value = integerValue.ToString();
             }
+            else
+            {
+                // Text that is no integer leaves the bool as it was.
+                this.value = integerValue.ToString();
+            }
         }
         else if ( CheckFlag( CVarFlags.Integer ) || CheckFlag( CVarFlags.Float ) )
         {
@@ -190,7 +195,7 @@ public class CVar
                 if ( this.defaultValue != cvar.defaultValue )
                     uConsole.LogWarning( name + " is declared twice with different values." );
 
-                if ( CheckFlag( CVarFlags.Bool | CVarFlags.Integer | CVarFlags.Float ) != cvar.CheckFlag( CVarFlags.Bool | CVarFlags.Integer | CVarFlags.Float ) )
+                if ( ( flags & (uint)( CVarFlags.Bool | CVarFlags.Integer | CVarFlags.Float ) ) != ( cvar.flags & (uint)( CVarFlags.Bool | CVarFlags.Integer | CVarFlags.Float ) ) )
                     uConsole.LogWarning( name + " is declared twice with different types." );
 
                 // Warns only when both bounds differ.

@@ -91,9 +91,8 @@ public static class CVarSystem
                 numQuotes++;
         }
 
-        // Any even quote count strips the first and last characters, whether or not they are
-        // quotes.
-        if ( numQuotes > 0 && ( numQuotes % 2 ) == 0 )
+        // An even quote count strips the first and last characters when both are quotes.
+        if ( numQuotes > 0 && ( numQuotes % 2 ) == 0 && args[2][0] == '"' && args[2][args[2].Length - 1] == '"' )
         {
             newCVarValue = args[2].Substring( 1, args[2].Length - 2 );
         }

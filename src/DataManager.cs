@@ -781,13 +781,15 @@ public class DataManager : MonoBehaviour {
             // An unparsable slot falls to the range check below, which rejects it.
             if (!int.TryParse(args[1], out slot)) {
                 slot = -1;
-            } else if (args[2] == "none") {
-                SetVillageProp(slot, null);
-                return;
             }
             
             if (slot < 0 || slot >= dataManager.villagePropSlotData.Length) {
                 uConsole.LogError("Invalid slot " + slot + " valid range is 0-" + (dataManager.villagePropSlotData.Length - 1));
+                return;
+            }
+
+            if (args[2] == "none") {
+                SetVillageProp(slot, null);
                 return;
             }
 

@@ -20,9 +20,7 @@ public class XMLNodeList : ArrayList   /// Used to manage the XML serial node
 		XMLNode item = null;
 		// An empty list throws here rather than returning null.
 		item = (XMLNode)this[this.Count -1];
-		// Remove takes out the first equal item, which is the last one unless the same node is in
-		// the list twice.
-		this.Remove(item);
+		this.RemoveAt(this.Count -1);
 		return item;
 	}
 	

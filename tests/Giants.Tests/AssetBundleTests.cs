@@ -181,6 +181,11 @@ public class AssetBundleTests : GameTest, IClassFixture<S3Server>
         List<string> names = first.Manager.GetBundleNames();
         string credits = first.GetResourceByName<TextAsset>("credits").text;
         Texture2D logo = Await<Texture2D>(done => first.Manager.LoadImage("logo", texture => done(texture)));
+        // A manifest that arrives later unloads the loaded bundle; one that does not parse is an
+        // error and leaves the manifest read from disk.
+        AssetBundle loadedIcons = Engine.GetField<Dictionary<string, AssetBundleInfo>>(first.Manager, "assetBundles")["icons"].assetBundle;
+        s3.Put("AssetBundles/3/asset_bundle_manifest.txt", Encoding.UTF8.GetBytes("not a manifest"));
+        Exception refreshError = Await<Exception>(done => first.Manager.LoadManifestData(null, error => done(error)));
         s3.Delete("AssetBundles/3/Android/icons_x2.assetbundle");
         s3.Delete("AssetBundles/3/asset_bundle_manifest.txt");
 
@@ -190,6 +195,10 @@ public class AssetBundleTests : GameTest, IClassFixture<S3Server>
         Assert.Equal(new List<string> { "icons" }, names);
         Assert.Equal("Made with care", credits);
         Assert.Equal(16, logo.width);
+        Assert.Null(loadedIcons.LoadAsset("credits"));
+        Assert.NotNull(refreshError);
+        Assert.Equal(names, first.Manager.GetBundleNames());
+        Assert.Empty(new AssetBundleInfo("fonts").GetFilesForVariant("x2"));
         Assert.True(second.Manager.IsBundleDownloaded("icons"));
         Assert.Equal("Made with care", second.GetResourceByName<TextAsset>("credits").text);
         Assert.Contains("There was an error downloading the manifest data", Log);
