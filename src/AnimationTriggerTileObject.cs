@@ -73,8 +73,6 @@ public class AnimationTriggerTileObject : MonoBehaviour, ITileListener
 	/// </summary>
     private void Start()
     {
-        // wasTriggered is not cleared on level reset, so a one-shot trigger stays spent after a
-        // reset.
         this.wasTriggered = false;
         LevelViewController.levelController.OnLevelReset += HandleLevelReset;
     }
@@ -94,10 +92,10 @@ public class AnimationTriggerTileObject : MonoBehaviour, ITileListener
     /// </summary>
     private void HandleLevelReset()
     {
+        // A one-shot trigger can fire again after a reset.
+        this.wasTriggered = false;
         for (int i = 0; i < this.animationObjects.Length; ++i)
         {
-			// Reset only sends the Reset trigger to the animators; it does not clear the trigger's
-			// own state.
 			this.animationObjects[i].Trigger(RESET_TRIGGER);    
         }
     }

@@ -9,6 +9,7 @@ public class CameraShake : MonoBehaviour
 	private float shakeRadius;
 
 	// Should we vibrate on mobile devices?
+	[SerializeField]
 	private bool vibrateMobile;
 
 	// The camera to shake.
@@ -16,6 +17,9 @@ public class CameraShake : MonoBehaviour
 
 	// Reference to the running coroutine..
 	private Coroutine shakeRoutine;
+
+	// The offset the running shake has moved the camera by.
+	private Vector3 shakeOffset;
 
 	private void Awake()
 	{
@@ -46,6 +50,8 @@ public class CameraShake : MonoBehaviour
 		{
 			StopCoroutine(shakeRoutine);
 			shakeRoutine = null;
+			cameraToShake.transform.position -= shakeOffset;
+			shakeOffset = Vector3.zero;
 		}
 	}
 
@@ -66,15 +72,19 @@ public class CameraShake : MonoBehaviour
 				float moveAngle = Random.Range(0.0f, 360.0f) * Mathf.Deg2Rad;
 				Vector3 direction = new Vector3(shakeRadius * Mathf.Cos(moveAngle), shakeRadius * Mathf.Sin(moveAngle), 0.0f); // Point on unit circle in the XY plane scaled by the radius.
 
-				// Move the camera in that direction.
-				cameraToShake.transform.position += direction;
+				// Move the camera in that direction from where it stands without the shake.
+				cameraToShake.transform.position += direction - shakeOffset;
+				shakeOffset = direction;
 			}
 		
 			// Wait for end of frame 
 			yield return new WaitForEndOfFrame();
 		}
 		
-		// Clearing the handle on natural end keeps Stop from stopping a finished coroutine.
+		// The camera goes back to where it stands without the shake. Clearing the handle on natural
+		// end keeps Stop from stopping a finished coroutine.
+		cameraToShake.transform.position -= shakeOffset;
+		shakeOffset = Vector3.zero;
 		shakeRoutine = null;
 	}
 

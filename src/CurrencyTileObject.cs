@@ -98,10 +98,10 @@ public class CurrencyTileObject : MonoBehaviour, ITileListener
 	/// </summary>
     private void Start()
     {
-        // Random.Range over ints excludes 100, so values run 0 to 99. Since the check is "greater
-        // than", a value of 25 spawns on rolls 0 through 25, which is 26 in 100 rolls.
+        // Random.Range over ints excludes 100, so values run 0 to 99. A value of 25 spawns on rolls
+        // 0 through 24, which is 25 in 100 rolls.
         int chance = Random.Range(0, 100);
-        if (chance > percentChanceToSpawn)
+        if (chance >= percentChanceToSpawn)
         {
             this.canBeRedeemed = false;
 			objectAnimator.gameObject.SetActive(false);

@@ -27,8 +27,7 @@ public class GiantsSpawnableSpawner : SpawnableSpawner, ITileSetModifiable
 	/// </summary>
 	private void Awake()
 	{
-        // Null when the serialized prefab is not a GiantsSpawnableObject, so OnDestroy then skips
-        // the unsubscribe below.
+        // Null when the serialized prefab is not a GiantsSpawnableObject.
         giantsSpawnableObject = spawnableObjectPrefab as GiantsSpawnableObject;
 	}
 
@@ -47,11 +46,11 @@ public class GiantsSpawnableSpawner : SpawnableSpawner, ITileSetModifiable
     {
         LevelViewController.levelController.OnLevelReset -= HandleLevelReset;
 
-        // De-register the onspawnabledestroyed listener
-        if (this.giantsSpawnableObject != null) {
-            // This unsubscribes from the cached prefab, not from the spawned instance, which is
-            // the object SpawnObject subscribes to.
-            this.giantsSpawnableObject.OnSpawnableObjectDestroyed -= HandleSpawnableDestroyed;
+        // De-register the onspawnabledestroyed listener from the spawned instance, the object
+        // SpawnObject subscribes to.
+        GiantsSpawnableObject spawnedGiantsObject = this.spawnedObject as GiantsSpawnableObject;
+        if (spawnedGiantsObject != null) {
+            spawnedGiantsObject.OnSpawnableObjectDestroyed -= HandleSpawnableDestroyed;
         }
     }
 

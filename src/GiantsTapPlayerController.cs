@@ -81,7 +81,7 @@ public class GiantsTapPlayerController : TapPlayerController, IPusherObject, ISp
 	/// </summary>
 	public bool DetachPushableObject(PushableTileObject wantsToBeRemoved) {
 		if (currentlyPushingObject != wantsToBeRemoved) {
-			DebugUtils.LogError(string.Format("Trying to remove pushable tile object {0} which doesn't match attached pushable object {1}", currentlyPushingObject.name, wantsToBeRemoved.name), 1);
+			DebugUtils.LogError(string.Format("Trying to remove pushable tile object {0} which doesn't match attached pushable object {1}", currentlyPushingObject != null ? currentlyPushingObject.name : "none", wantsToBeRemoved.name), 1);
 			return false;
 		}
 		
@@ -176,6 +176,10 @@ public class GiantsTapPlayerController : TapPlayerController, IPusherObject, ISp
 			else {
 				// otherwise the pushed object moves into the player's tile. In this state we identify the tile behind the player
 				secondPosition = Model.GetAdjacentTile(CurrentTile, desiredDirection);
+				// With no tile behind the player there is nowhere to step back to, so nothing moves.
+				if (secondPosition == null) {
+					return;
+				}
 				
 				moveTileRoot = new List<TileRoot>();
 				moveTileRoot.Add(Model.GetAdjacentTile(CurrentTile, desiredDirection));
@@ -201,8 +205,8 @@ public class GiantsTapPlayerController : TapPlayerController, IPusherObject, ISp
 	#region Interface implementations
 	#region ISpawnableObject
 	/// <summary>
-	/// Frozen means no path, no direction and zero speed; unfreezing restores the speed captured in
-	/// Start, which is the walking speed even when a block is attached.
+	/// Frozen means no path, no direction and zero speed; unfreezing restores the push speed while a
+	/// block is attached, else the walking speed captured in Start.
 	/// </summary>
 	public void SetFrozen(bool shouldBeFrozen) {
 		if (shouldBeFrozen) {
@@ -211,7 +215,7 @@ public class GiantsTapPlayerController : TapPlayerController, IPusherObject, ISp
 			Moveable.moveSpeed = 0f;
 		}
 		else {
-			Moveable.moveSpeed = originalPlayerSpeed;
+			Moveable.moveSpeed = HasPushableAttached ? playerPushSpeed : originalPlayerSpeed;
 		}
 	}
 	#endregion

@@ -58,6 +58,13 @@ public class GlowTileObject : MonoBehaviour, ITileSetModifiable, ITileListener
 		LevelViewController.levelController.OnLevelReset += HandleLevelReset;
 	}
 
+	private void OnDestroy()
+	{
+		if (LevelViewController.levelController != null) {
+			LevelViewController.levelController.OnLevelReset -= HandleLevelReset;
+		}
+	}
+
 	public void ApplyTileSet(TileSet tileSet)
 	{
 		if(glowTilePrefab != null){ DestroyImmediate(glowTilePrefab.gameObject); }

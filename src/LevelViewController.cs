@@ -143,7 +143,7 @@ public class LevelViewController : SceneMonobehaviour {
 				var apperanceController = player.GetComponent<PlayerAppearanceController>();
 				apperanceController.SetPlayerAppearance(customizationManager.GetCurrentPlayerOutfit(),
                 customizationManager.GetCurrentPlayerHair(),
-					levelData.giantData.giantPlayerFace, false, null);
+					levelData != null ? levelData.giantData.giantPlayerFace : customizationManager.GetPlayerFace((int)GiantForLevel), false, null);
 			}
 
 			playerActionController = player as IGiantsPlayerActions;
@@ -244,7 +244,7 @@ public class LevelViewController : SceneMonobehaviour {
 		player.shouldAcceptUserInput = false;
 		// Save progress
 		if (ServiceLocator.Has<GiantsNavigationSceneManager>()) {
-			levelData.levelCompletedCallback.Invoke(((float)totalTriggeredGlowTiles / (float)totalGlowTiles));
+			levelData.levelCompletedCallback.Invoke(totalGlowTiles > 0 ? ((float)totalTriggeredGlowTiles / (float)totalGlowTiles) : 1f);
 			ExitLevel();
 		}
     }
@@ -274,7 +274,8 @@ public class LevelViewController : SceneMonobehaviour {
 			return;
 		}
 
-		var levelCompletionPercentage = ((float)totalTriggeredGlowTiles / (float)totalGlowTiles);
+		// A level without glow tiles counts as fully lit.
+		var levelCompletionPercentage = totalGlowTiles > 0 ? ((float)totalTriggeredGlowTiles / (float)totalGlowTiles) : 1f;
 
 		if (levelData == null) {
 			// just exit level ()
@@ -354,7 +355,8 @@ public class LevelViewController : SceneMonobehaviour {
 
 	private void SetAutonomousStates(bool isAutonomous) {
 		targetFollower.shouldFollow = isAutonomous;
-        player.shouldAcceptUserInput = isAutonomous;
+		// Autonomy can take the player's input away; only the game's own states give it back.
+        player.shouldAcceptUserInput = player.shouldAcceptUserInput && isAutonomous;
     }
 
 	private void ExitLevel() {

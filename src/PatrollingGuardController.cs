@@ -55,20 +55,18 @@ public class PatrollingGuardController : PatrollingObjectController, ISpikeable
 	{
 		MoveableObject moveableObject = occupantBlock as MoveableObject;
 
-		// A non-player occupant while patrolling reverses the patrol; otherwise execution falls
-		// through to the attack.
+		// A non-player occupant while patrolling reverses the patrol, and is ignored otherwise; only
+		// the player is attacked.
 		if(moveableObject==null||moveableObject.GetComponent<PlayerController>()==null)
 		{
 			if(this.currentPatrolState == PatrolState.Patrolling)
 			{
 				base.OnMoveableStopped(occupantBlock);
-				return;
 			}
+			return;
 		}
 
 		PlayerController playerController = moveableObject.GetComponent<PlayerController>();
-		// When the occupant is not a player and the guard is not patrolling, this is reached with
-		// no player controller.
 		StartCoroutine(AttackPlayer(playerController));
 	}
 
@@ -104,6 +102,10 @@ public class PatrollingGuardController : PatrollingObjectController, ISpikeable
 		this.attackingPlayerController = playerObject;
 		IGiantsPlayerActions playerActions = (IGiantsPlayerActions)playerObject;
 		yield return new WaitForEndOfFrame();
+		if(currentPatrolState==PatrolState.Dying)
+		{
+			yield break;
+		}
 		this.animationController.Trigger(ATTACK_ANIMATION_TRIGGER);
 		yield break;
 	}

@@ -161,16 +161,22 @@ public abstract class PatrollingObjectController : MoveableStepAnimationControll
 
 		int proposedIndex = targetPatrolPointIndex + incrementValue;
 		// Going below zero clamps to the first point and turns forward, so the step lands on index
-		// 1.
+		// 1. A ping-pong patrol turns back the same way past its last point.
 		if(proposedIndex < 0)
 		{
 			targetPatrolPointIndex = 0;
 			isPatrollingForwards = true;
 			incrementValue = 1;
 		}
+		else if(patrolBehaviour == PatrolBehaviour.PingPong && proposedIndex >= patrolPoints.Count)
+		{
+			targetPatrolPointIndex = patrolPoints.Count - 1;
+			isPatrollingForwards = false;
+			incrementValue = -1;
+		}
 
-		// Modulo wraps forward patrols from the last point back to 0, which makes Loop work; an
-		// empty patrol list throws here.
+		// Modulo wraps forward loop patrols from the last point back to 0; an empty patrol list
+		// throws here.
 		targetPatrolPointIndex = (targetPatrolPointIndex + incrementValue) % patrolPoints.Count;
 	}
 

@@ -65,6 +65,8 @@ public class PlayerChargingEnemyController : PlayerDetectingEnemyController
 	private void Charge()
 	{
 		this.isCharging = true;
+		// A charge runs at full speed, also one that cuts a slower retreat short.
+		Moveable.moveSpeed = originalSpeed;
 
 		List<TileRoot> path = new List<TileRoot>();
 

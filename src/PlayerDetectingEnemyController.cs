@@ -141,10 +141,10 @@ public abstract class PlayerDetectingEnemyController : MoveableStepAnimationCont
 	/// <param name="newPlayerTile"></param>
 	public void ListenForPlayerMovement(TileRoot newPlayerTile)
 	{
-		// Unlike ScanFromCurrentTile, this check has no line-of-sight test and uses the last
-		// scanned tiles.
+		// This uses the last scanned tiles; as in ScanFromCurrentTile, an occupied tile between the
+		// guard and the player blocks sight.
 		int indexOfPlayerTile = CurrentlyMonitoringTiles.IndexOf(playerMoveableObject.CurrentTileRoot);
-		if(indexOfPlayerTile>=0)
+		if(indexOfPlayerTile>=0 && !CurrentlyMonitoringTiles.GetRange(0, indexOfPlayerTile).Exists(tile => tile.IsOccupied))
 		{
 			PlayerDetected(CurrentlyMonitoringTiles[indexOfPlayerTile]);
 		}

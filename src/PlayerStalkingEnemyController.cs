@@ -119,6 +119,7 @@ public class PlayerStalkingEnemyController : PlayerDetectingEnemyController, ISp
 				this.animationController.Trigger(WALK_TRIGGER);
 			}
 		}
+		facingFront = isFrontFacing;
 		//force animation update
 		SetMovementAnimation();
 	}
@@ -153,6 +154,10 @@ public class PlayerStalkingEnemyController : PlayerDetectingEnemyController, ISp
 		// before firing.
 		currentState = StalkingState.Attacking;
 		yield return new WaitForEndOfFrame();
+		if(currentState == StalkingState.Dying)
+		{
+			yield break;
+		}
 		this.animationController.Trigger(ATTACK_ANIMATION_TRIGGER);
 	}
 

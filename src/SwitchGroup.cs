@@ -113,9 +113,11 @@ public class SwitchGroup : MonoBehaviour
 		}
 		if (this.remainingTime <= 0)
 		{
-			// On expiry the condition is withdrawn before the switches are reset. Resetting may
-			// raise OnSwitchTurnedOff, which returns early because the condition is already unmet.
+			// On expiry the condition is withdrawn before the switches are reset, and an ordered
+			// sequence starts again. Resetting may raise OnSwitchTurnedOff, which returns early
+			// because the condition is already unmet.
 			HandleConditionUnmet();
+			currentSwitchIndex = 0;
 			ResetSwitches();
 		} 
 	}

@@ -34,10 +34,9 @@ public class TouchGestureRecognizer : MonoBehaviour {
    const float DRAG_EPSILON = 0.001f;
 
    /// <summary>
-   /// A readonly value taken once, when the component is created, so later screen size changes are
-   /// not reflected.
+   /// Taken once, in Start, so later screen size changes are not reflected.
    /// </summary>
-   readonly Vector2 screenCenter = new Vector2(Screen.width / 2.0f, Screen.height / 2.0f);
+   Vector2 screenCenter;
 
    TouchInfo mouseInfo;
    Dictionary<int, TouchInfo> touchInfos = new Dictionary<int, TouchInfo>();
@@ -77,6 +76,7 @@ public class TouchGestureRecognizer : MonoBehaviour {
       // squared pixels by seconds: at 80, a 10 pixel final frame at 1/60 s gives 100 * 60 = 6000,
       // which is under 6400, so there is no swipe.
       sqrVelocity = swipeVelocity * swipeVelocity;
+      screenCenter = new Vector2(Screen.width / 2.0f, Screen.height / 2.0f);
    }
 
    void Update() {
@@ -209,6 +209,9 @@ public class TouchGestureRecognizer : MonoBehaviour {
             }
 
             // Removed before the two-finger check, so a lifting finger ends pinch and rotate.
+            touchInfos.Remove(touch.fingerId);
+         } else if (touch.phase == TouchPhase.Canceled) {
+            // A canceled finger neither taps nor swipes, and is forgotten like a lifted one.
             touchInfos.Remove(touch.fingerId);
          }
       }

@@ -100,6 +100,16 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// A finger goes down at one screen point and the system cancels it on the next frame, as a
+        /// call or an OS gesture does.
+        /// </summary>
+        public static void Cancel(Vector2 screenPoint)
+        {
+            scheduled.Enqueue(new Touch[] { new Touch(0, screenPoint, TouchPhase.Began) });
+            scheduled.Enqueue(new Touch[] { new Touch(0, screenPoint, TouchPhase.Canceled) });
+        }
+
+        /// <summary>
         /// A finger moves from one point to another over the given number of frames, then lifts.
         /// </summary>
         public static void Swipe(Vector2 from, Vector2 to, int frames)

@@ -78,6 +78,24 @@ public class EnemyTests : PuzzleTest
     }
 
     [Fact]
+    public void AGuardAtTheLastPointOfAPingPongWhosePreviousPointIsBlockedTurnsBackToIt()
+    {
+        SpikeTileObject spikes = null;
+        PlayAlone("PingPongEnd", new[] { ".....", "S" }, null, level =>
+        {
+            spikes = Spikes(Tile(1, 1), PowerState.Off);
+            Patrol<PatrollingGuardController>(Tile(0, 1), PatrollingObjectController.PatrolBehaviour.PingPong, Tile(0, 1), Tile(1, 1), Tile(4, 1));
+        });
+        PatrollingGuardController guard = Object.FindObjectOfType<PatrollingGuardController>();
+        Assert.True(Engine.RunUntil(() => TileOf<PatrollingGuardController>() == Tile(2, 1), 10f));
+
+        spikes.SetPoweredState(PowerState.On, false);
+        Assert.True(Engine.RunUntil(() => TileOf<PatrollingGuardController>() == Tile(4, 1), 10f));
+
+        Assert.Equal(1, Engine.GetField<int>(guard, "targetPatrolPointIndex"));
+    }
+
+    [Fact]
     public void APatrollingWallLoopsItsPointsAndBlocksThePlayerWhereItStands()
     {
         PlayAlone("Walls", new[] { "...", "S.." }, null, level =>
@@ -137,11 +155,15 @@ public class EnemyTests : PuzzleTest
         });
         PlayerChargingEnemyController charger = Object.FindObjectOfType<PlayerChargingEnemyController>();
         TileRoot[] watched = Engine.GetField<List<TileRoot>>(charger, "currentlyMonitoringTiles").ToArray();
+        List<TileRoot> charged = new List<TileRoot>();
+        charger.GetComponent<MoveableObject>().OnReachedTileEvent += charged.Add;
 
+        Walk(Tile(4, 0));
         Engine.Run(2f);
 
         Assert.Equal(new[] { Tile(1, 0), Tile(2, 0), Tile(3, 0), Tile(4, 0) }, watched);
         Assert.Equal(Tile(0, 0), TileOf<PlayerChargingEnemyController>());
+        Assert.Empty(charged);
     }
 
     [Fact]
@@ -161,6 +183,26 @@ public class EnemyTests : PuzzleTest
 
         Assert.Equal(Tile(0, 1), charger.CurrentTileRoot);
         Assert.True(retreatSpeed < speed);
+        Assert.Equal(speed, charger.moveSpeed);
+    }
+
+    [Fact]
+    public void AChargerThatSeesThePlayerWhileRetreatingChargesAtFullSpeed()
+    {
+        PlayAlone("Recharge", new[] { "....", "D...", "S..." }, null, level =>
+            Detector<PlayerChargingEnemyController>(Tile(0, 1), MoveDirection.East, 3, false));
+        MoveableObject charger = Object.FindObjectOfType<PlayerChargingEnemyController>().GetComponent<MoveableObject>();
+        float speed = charger.moveSpeed;
+        Walk(Tile(2, 0));
+        TapTile(Tile(2, 2));
+        Assert.True(Engine.RunUntil(() => charger.CurrentTileRoot == Tile(3, 1), 5f));
+
+        TapTile(Tile(1, 2));
+        Engine.RunUntil(() => PlayerTile == Tile(1, 2), 2f);
+        TapTile(Tile(1, 1));
+        Assert.True(Engine.RunUntil(() => charger.CurrentTileRoot == Tile(2, 1), 5f, 1f / 60f));
+
+        Assert.Equal(Tile(1, 1), PlayerTile);
         Assert.Equal(speed, charger.moveSpeed);
     }
 

@@ -35,6 +35,9 @@ public class LevelTests : LevelTest
         PlayAlone("Around", new[] { "....", "S.X." });
         List<TileRoot> walked = Walked();
 
+        // A touch the system cancels leaves no trace on the next tap.
+        Input.Cancel(new Vector2(100f, 100f));
+        Engine.Run(0.1f);
         Walk(Tile(3, 0));
 
         Assert.Equal(new[] { Tile(1, 0), Tile(1, 1), Tile(2, 1), Tile(3, 1), Tile(3, 0) }, walked.ToArray());
@@ -96,6 +99,9 @@ public class LevelTests : LevelTest
         CmdSystem.Execute("reset");
         bool gameOverShown = Find<Transform>(hud, "GameOver").gameObject.activeSelf;
         bool inputDuringGameOver = Player.shouldAcceptUserInput;
+        TapTile(Tile(3, 0));
+        Walk(Tile(3, 0));
+        TileRoot afterTapsDuringGameOver = PlayerTile;
         hud.ContinueButtonPressed();
         Engine.Run(3f);
         Walk(Tile(3, 0));
@@ -103,6 +109,7 @@ public class LevelTests : LevelTest
 
         Assert.True(gameOverShown);
         Assert.False(inputDuringGameOver);
+        Assert.Equal(Tile(2, 0), afterTapsDuringGameOver);
         Assert.Equal(Tile(3, 0), PlayerTile);
         Assert.Contains("Glow Tiles = 1/1", Log);
         Assert.False(Find<Transform>(hud, "GameOver").gameObject.activeSelf);

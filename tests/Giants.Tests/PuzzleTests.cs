@@ -106,11 +106,17 @@ public class PuzzleTests : PuzzleTest
         Walk(Tile(2, 1));
         bool openWhenDone = !Tile(5, 0).IsOccupied;
         Engine.Run(4f);
+        bool closedAfterTimer = Tile(5, 0).IsOccupied;
+        bool oneOffAfterTimer = !Tile(0, 1).GetComponentInChildren<SwitchTileObject>().IsPowered;
+        Walk(Tile(0, 1));
+        Walk(Tile(4, 1));
+        Walk(Tile(2, 1));
 
         Assert.False(twoOnAfterWrongOrder);
         Assert.True(openWhenDone);
-        Assert.True(Tile(5, 0).IsOccupied);
-        Assert.False(Tile(0, 1).GetComponentInChildren<SwitchTileObject>().IsPowered);
+        Assert.True(closedAfterTimer);
+        Assert.True(oneOffAfterTimer);
+        Assert.False(Tile(5, 0).IsOccupied);
     }
 
     [Fact]
@@ -145,15 +151,17 @@ public class PuzzleTests : PuzzleTest
         TileRoot againstHill = block.CurrentTile;
         Walk(Tile(0, 0));
         TileRoot pulled = block.CurrentTile;
+        Walk(Tile(0, 0));
+        Walk(Tile(0, 0));
         Tap(block.transform);
         Walk(Tile(0, 0));
 
         Assert.Equal(Tile(3, 0), pushed);
         Assert.Equal(Tile(3, 0), againstHill);
         Assert.Equal(Tile(2, 0), pulled);
-        Assert.Equal(Tile(2, 0).transform.position.x, block.transform.position.x);
+        Assert.Equal(Tile(1, 0).transform.position.x, block.transform.position.x);
         Assert.Equal(Tile(0, 0), PlayerTile);
-        Assert.Equal(Tile(2, 0), block.CurrentTile);
+        Assert.Equal(Tile(1, 0), block.CurrentTile);
     }
 
     [Fact]
@@ -324,8 +332,9 @@ public class PuzzleTests : PuzzleTest
         CmdSystem.Execute("reset");
         Level.GetComponentInChildren<LevelHUD>().ContinueButtonPressed();
         Engine.Run(3f);
+        Walk(Tile(2, 0));
 
-        Assert.Equal(new[] { "enter", "leave", "opened", "closed" }, fired.ToArray());
+        Assert.Equal(new[] { "enter", "leave", "opened", "closed", "enter", "leave", "opened" }, fired.ToArray());
     }
 
     [Fact]
