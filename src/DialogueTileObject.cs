@@ -86,10 +86,10 @@ public class DialogueTileObject : MonoBehaviour, ITileListener
 
 		Popup popup = null;
 
-		// if there is no reward, or the player cannot tweet yet and no predefined dialogue is set, show simple popup
+		// if there is no reward, or the player cannot tweet yet and a predefined dialogue is set, show simple popup
 		bool canTweet = GiantsUtils.CanPlayerTweet();
 		// A negative Cost marks a reward paid with a tweet instead of currency.
-		if (rewardReference == null || (rewardReference.Cost < 0 && !canTweet && string.IsNullOrEmpty(textToDisplay)))
+		if (rewardReference == null || (rewardReference.Cost < 0 && !canTweet && !string.IsNullOrEmpty(textToDisplay)))
 		{
 			popup = PopupFactory.CreateSimplePopup(this.textToDisplay, ReenableTouches);
 		} else
@@ -179,10 +179,13 @@ public class DialogueTileObject : MonoBehaviour, ITileListener
 	private void HandlePurchaseSuccess()
 	{
 		System.Type rewardType = this.rewardReference.GetType();
-		// Narrative rewards show no popup and do not call ReenableTouches here.
+		// A narrative reward plays its story on the narrator's canvas instead of a popup, and
+		// control comes back when the story ends.
 		if (rewardType == typeof(NarrativeRewardData))
 		{
-			// narrative rewards show no popup
+			(rewardReference as NarrativeRewardData).DialogueDataObject.SetupDialogue(GiantsDialogueManager.DialogueContexts.NarratorDialogueCanvas, delegate(DialogueController controller) {
+				controller.DialogueOver += ReenableTouches;
+			}, true);
 		} else
 		{
 			string name = null;
@@ -263,6 +266,7 @@ public class DialogueTileObject : MonoBehaviour, ITileListener
 		
 		if (isSuccessful)
 		{
+			ServiceLocator.Get<DataManager>().RedeemReward(rewardReference);
 			HandlePurchaseSuccess();
 		} else
 		{
@@ -278,6 +282,8 @@ public class DialogueTileObject : MonoBehaviour, ITileListener
 	{
 		TwitterManager.requestDidFinishEvent -= HandleTwitterRequestFinished;
 		TwitterManager.requestDidFailEvent -= HandleTwitterRequestFailed;
+		// The tweet pays for the reward.
+		ServiceLocator.Get<DataManager>().RedeemReward(rewardReference);
 		this.HandlePurchaseSuccess();
 	}
 

@@ -105,7 +105,7 @@ public class GiantProgress : MonoBehaviour
 
     void TweenUpDelay()
     {
-        StartCoroutine(TweenUpCoroutine());
+        delayCoroutine = StartCoroutine(TweenUpCoroutine());
     }
 
     IEnumerator TweenUpCoroutine()

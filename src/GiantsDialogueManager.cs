@@ -66,8 +66,10 @@ public class GiantsDialogueManager : AbstractDialogueManager {
 
     public DialogueController LoadNewConversation(DialogueController controller, string newConversationFilePath) {
         TextAsset conversationFile = GetConversationFile(newConversationFilePath);
-        // A missing file makes conversationFile null here, which the other overload checks for and
-        // this one does not.
+        if (conversationFile == null) {
+            Debug.LogError(string.Format("Conversation: {0} not found, returning null.", newConversationFilePath));
+            return null;
+        }
         controller.LoadConversation(Json.Deserialize(conversationFile.text) as List<object>);
         return controller;
     }

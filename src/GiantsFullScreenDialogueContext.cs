@@ -56,9 +56,11 @@ public class GiantsFullScreenDialogueContext : AbstractDialogueContext
             SetParticalColour(DEFAULT_PARTICLE_COLOUR);
         }
 
-        // Each call subscribes the handlers again. If InitializeContext runs twice before destroy,
-        // every button press is handled twice.
+        // The context is reused for every conversation, so the handlers are removed before they
+        // are added and each press is handled once.
+        narrationAnimationController.OnContinueOptionSelected -= HandleContinueButtonPressed;
         narrationAnimationController.OnContinueOptionSelected += HandleContinueButtonPressed;
+        narrationAnimationController.OnDialogueOptionSelected -= HandleOptionSelected;
         narrationAnimationController.OnDialogueOptionSelected += HandleOptionSelected;
 
         gameObject.SetActive(true);

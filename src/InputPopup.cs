@@ -58,8 +58,7 @@ public class InputPopup : SlideInPopup
     {
         if (OnConfirmEvent != null)
         {
-            // Reads the displayed text component instead of the field value.
-            this.OnConfirmEvent(textInput.textComponent.text);
+            this.OnConfirmEvent(textInput.text);
         }
         DismissSelf();
     }

@@ -60,16 +60,13 @@ public class NebulaController : MonoBehaviour
     {
         for ( int i = 0; i < progressData.starProgress.Length; i++ )
         {
-            // A prior value of 0 or more is drawn without animation; only negative prior values
-            // animate up to the current progress.
+            // A prior value of 0 or more is drawn without animation; progress new since then
+            // animates up to the current value.
             if ( oldData.starProgress[i] >= 0.0f )
             {
                 EnableStar( i, oldData.starProgress[i], false );
             }
-            else
-            {
-                EnableStar( i, progressData.starProgress[i], true );
-            }
+            EnableStar( i, progressData.starProgress[i], true );
         }
     }
 

@@ -186,6 +186,11 @@ public class SoundPlayer : MonoBehaviour
     }
     public void Stop(string clipName, bool shouldFade = false, float fadeOutTime = 0)
     {
+        if (shouldFade)
+        {
+            StopAndFade(clipName, fadeOutTime);
+            return;
+        }
         // Only the first playing source with this clip name is stopped.
         AudioSource source = GetAudioSource(clipName);
         if (source != null)
@@ -285,7 +290,7 @@ public class SoundPlayer : MonoBehaviour
         {
             // This uses scaled deltaTime, so a Time.timeScale of 0 holds the fade.
             elapsed += Time.deltaTime;
-            source.volume = Mathf.Lerp(beginningVolume, endVolume, elapsed/duration);
+            source.volume = Mathf.Lerp(beginningVolume, GetAdjustedVolume(endVolume), elapsed/duration);
             yield return new WaitForEndOfFrame();
         }
 

@@ -43,6 +43,12 @@ public class TestDialogueContext : AbstractDialogueContext {
 		// The handle is kept so ContinueDialogue can tell whether typing is still in progress. The
 		// text starts as "Speaker: " and the coroutine appends to it.
 		textPrintCoroutine = StartCoroutine(DisplayTextCoroutine(line.Line));
+		// An empty line is typed out inside StartCoroutine, which clears the handle before it is
+		// set, so it is cleared again here.
+		if(string.IsNullOrEmpty(line.Line))
+		{
+			textPrintCoroutine = null;
+		}
 	}
 
 	public override void InitializeContext(Object initializationData)

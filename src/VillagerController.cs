@@ -112,8 +112,12 @@ public class VillagerController : MonoBehaviour
     {
 		cachedTransform = transform;
 
-		targetPoint = GetRandomConfinedPoint();
-		cachedTransform.localPosition = targetPoint;
+		// A villager without an area stays where it was placed.
+		if( confinedArea != null )
+		{
+			targetPoint = GetRandomConfinedPoint();
+			cachedTransform.localPosition = targetPoint;
+		}
 
 		remainingIdleSeconds = GetRandomIdleDuration();
 		SetRandomExpression();
@@ -121,7 +125,7 @@ public class VillagerController : MonoBehaviour
 
 	void Update()
 	{
-		// With no area, the villager stays still; the Start code still reads the area, though.
+		// With no area, the villager stays still.
 		if( !shouldWalk || confinedArea == null ) { return; }
 
 		if( remainingIdleSeconds > 0 )

@@ -30,6 +30,8 @@ public class WangTileSet : ScriptableObject
     // NOTE: Returns a random texture that makes the next tile a valid tile in a wang tileset.
     // When the North tile is null, that means we're on the edge and only the west edge should be used.
     // When the West tile is set to null, that means we're on the edge and only the North edge should be used.
+    // The "north" tile is the one at y-1, which lies below in bottom-up texture coordinates, so its
+    // north edge touches this tile's south edge.
     private WangTile FindValidTile(WangTile northTile, WangTile westTile)
     {
         // Both neighbours null only happens at [0,0], which is handled before this is called.
@@ -41,15 +43,19 @@ public class WangTileSet : ScriptableObject
             }
             else if (westTile == null)
             {
-                return tile.NorthColour == northTile.SouthColour;
+                return tile.SouthColour == northTile.NorthColour;
             }
             else
             {
-                return tile.NorthColour == northTile.SouthColour && tile.WestColour == westTile.EastColour;
+                return tile.SouthColour == northTile.NorthColour && tile.WestColour == westTile.EastColour;
             }
         });
 
-        // If no tile matches, the array is empty and indexing it throws.
+        // A set with no tile for these colours gets any tile, with an edge that does not match.
+        if (validTiles.Length == 0)
+        {
+            validTiles = tiles;
+        }
         return validTiles[UnityEngine.Random.Range(0, validTiles.Length)];
     }
 

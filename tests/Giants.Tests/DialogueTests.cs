@@ -40,13 +40,20 @@ public class DialogueTests : GameTest
         string optionNode = line.text;
         panel.ContinuePressed();
         Engine.Run(0.5f);
+        string[] afterFirst = events.ToArray();
+        bool panelShownAfterFirst = panel.gameObject.activeSelf;
+        // The context is reused, and a press in the next conversation is one step.
+        Play("Curiosity", "Level0_Low", GiantsDialogueManager.DialogueContexts.FullScreenDialogueCanvas);
+        panel.ContinuePressed();
 
         Assert.Equal("Welcome to the village.", first);
         Assert.Equal("Will you wake the giants?", second);
         Assert.Equal(second, waitingOnOption);
         Assert.Equal("Then go to Curiosity first, Ada.", optionNode);
-        Assert.Equal(new[] { "over", "closed" }, events);
-        Assert.False(panel.gameObject.activeSelf);
+        Assert.Equal(new[] { "over", "closed" }, afterFirst);
+        Assert.False(panelShownAfterFirst);
+        Assert.Equal("Curiosity dreams on, level 1 behind you.", line.text);
+        Assert.Equal(afterFirst, events.ToArray());
     }
 
     [Fact]

@@ -404,11 +404,16 @@ public class MountainSpriteTests : PuzzleTest
     {
         PlayAlone("Setup", new[] { "S" });
         OwnAllBut("story_curiosity_1");
+        PlayAlone("NoTwitter", new[] { "SD" });
+        Walk(Tile(1, 0));
+        string withoutTwitter = Find<UnityEngine.UI.Text>(ShownPopup(), "Text").text;
+        Engine.Reset();
         string posted = null;
         System.Action<object> capture = data => posted = ((System.Collections.Generic.Dictionary<string, object>)data)["text"] as string;
         Prime31.TwitterManager.requestDidFinishEvent += capture;
         Prime31.TwitterCombo.showLoginDialog();
         PlayAlone("Tweet", new[] { "SD" });
+        Bind(Services.DialogueManager()).Initialize();
 
         Walk(Tile(1, 0));
         ConfirmationPopup offer = (ConfirmationPopup)ShownPopup();
@@ -418,11 +423,15 @@ public class MountainSpriteTests : PuzzleTest
         Find<UnityEngine.UI.InputField>(input, "Input").text = "I wondered why the sky glows";
         input.OnConfirmPressed();
         Engine.Run(0.5f);
+        FinishNarration();
         Prime31.TwitterManager.requestDidFinishEvent -= capture;
         Prime31.TwitterCombo.logout();
 
+        Assert.Equal("The mountain sprite hums.", withoutTwitter);
         Assert.Equal("Tell me about the last time you felt curious?", question);
         Assert.Equal("I wondered why the sky glows #projgiants", posted);
+        Assert.Null(Data.GetRandomAvailableReward(Giants.Curiosity));
+        Assert.True(Player.hasControl && Level.shouldAcceptUserInput);
     }
 
     [Fact]

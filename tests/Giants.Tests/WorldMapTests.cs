@@ -65,6 +65,60 @@ public class WorldMapTests : WorldTest
     }
 
     [Fact]
+    public void ANebulaShownAfterAStarsProgressGrewLightsItsNewTiers()
+    {
+        giants = Services.Giants();
+        Bind(Services.DataManager(giants));
+        Scenes.Register(giants);
+        Engine.Frame(0.1f);
+        Data.SetLevelComplete(Giants.Curiosity, 0, 0.25f);
+        GameObject nebula = (GameObject)Object.Instantiate(Resources.Load<GameObject>("CuriosityNebula"));
+        nebula.SetActive(false);
+
+        Data.SetLevelComplete(Giants.Curiosity, 0, 1f);
+        nebula.SetActive(true);
+
+        Assert.True(Find<Transform>(Find<NebulaStar>(nebula.transform, "Star1"), "High").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AMusicFadeRisesAlongTheVolumeCurveToItsEnd()
+    {
+        AudioManager audio = Bind(Services.AudioManager());
+        audio.Initialize();
+        Engine.Frame(0.1f);
+        audio.Music.PlayAndFade(Art.SilentClip("Theme", 60f), 1f, true, 0, 0.5f);
+        AudioSource source = System.Array.Find(audio.Music.GetComponents<AudioSource>(), playing => playing.clip != null);
+        Engine.Run(0.5f);
+        float midway = source.volume;
+        Engine.Run(1f);
+
+        Assert.True(midway > 0f && midway < source.volume);
+    }
+
+    [Fact]
+    public void AWangTileAboveAnotherSharesItsTouchingEdge()
+    {
+        WangTile bottom = ScriptableObject.CreateInstance<WangTile>();
+        WangTile top = ScriptableObject.CreateInstance<WangTile>();
+        foreach (WangTile tile in new[] { bottom, top })
+        {
+            Texture2D texture = new Texture2D(1, 1);
+            texture.SetPixels(0, 0, 1, 1, new[] { tile == top ? Color.white : Color.black });
+            Engine.SetField(tile, "wangTexture", texture);
+            Engine.SetField(tile, "northColour", WangTile.WangTileEdge.Red);
+        }
+        Engine.SetField(bottom, "southColour", WangTile.WangTileEdge.Blue);
+        Engine.SetField(top, "southColour", WangTile.WangTileEdge.Red);
+        WangTileSet tileSet = ScriptableObject.CreateInstance<WangTileSet>();
+        Engine.SetField(tileSet, "tiles", new[] { bottom, top });
+
+        Color[] column = tileSet.MakeTiledTexture(1, 8).GetPixels();
+
+        Assert.All(column[1..], pixel => Assert.Equal(Color.white, pixel));
+    }
+
+    [Fact]
     public void ALockedOrFinishedGiantOpensNoLevel()
     {
         StartGame();
@@ -119,9 +173,13 @@ public class WorldMapTests : WorldTest
 
         StartGame();
         VillagerController villager = Find<VillagerController>(map, "Villager1");
+        VillagerController standing = Object.Instantiate(villager);
+        Engine.SetField(standing, "confinedArea", null);
+        Engine.Frame(0.1f);
 
         Assert.Equal("PropWell(Clone)", Find<VillagePropSlot>(map, "MediumSlot").transform.GetChild(0).name);
         Assert.True(Find<Transform>(villager, "Curious").gameObject.activeSelf);
+        Assert.True(Find<Transform>(standing, "Apathy").gameObject.activeSelf);
         Assert.False(Find<Transform>(villager, "Apathy").gameObject.activeSelf);
     }
 
