@@ -45,8 +45,8 @@ public class AwakenableAsset : MonoBehaviour {
         }
     }
 
-    public IEnumerator PlayAssetAwaken(int level) {
-        SetAssetAwakened(level);
+    public IEnumerator PlayAssetAwaken(Giants giant, int level) {
+        SetAssetAwakened(giant, level);
         yield return new WaitForEndOfFrame();
     }
 

@@ -185,7 +185,7 @@ public class GiantController : LocationController
         {
             for (int i = 0; i < this.giantAwkenableAssets.Length; i++)
             {
-                StartCoroutine(this.giantAwkenableAssets[i].PlayAssetAwaken(i));
+                StartCoroutine(this.giantAwkenableAssets[i].PlayAssetAwaken(giantData.giant, i));
             }
         }
     }

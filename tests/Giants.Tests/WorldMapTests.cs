@@ -142,6 +142,7 @@ public class WorldMapTests : WorldTest
         StartGame(data =>
         {
             CmdSystem.Execute("progress 9");
+            data.SetLevelComplete(Giants.Hope, 0, 0.5f);
             data.SetDialogueFlag("Hope_first_visit");
         });
         RegisterTinyLevel("HopeLevel2", 1f);
@@ -150,13 +151,23 @@ public class WorldMapTests : WorldTest
         Swipe(false);
         TapInterceptor();
 
-        Assert.True(Engine.RunUntil(() => NarratorLine() == "The light fills the sky.", 40f));
+        // The landmark shows the completion of its level throughout the awakening.
+        float faintest = 1f;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            if (map != null)
+            {
+                faintest = Mathf.Min(faintest, Find<SpriteRenderer>(Location("Hope"), "AwakeSprite").color.a);
+            }
+            return NarratorLine() == "The light fills the sky.";
+        }, 40f));
         Assert.Null(Object.FindObjectOfType<LoadingViewController>());
         FinishNarration();
         Assert.True(Engine.RunUntil(() => NarratorLine() == "Every giant is awake.", 20f));
         FinishNarration();
         Engine.Run(8f);
 
+        Assert.Equal(0.5f, faintest);
         Assert.False(Data.IsLevelComplete(Giants.Hope, 1));
         Assert.False(Data.IsLevelComplete(Giants.Curiosity, 0));
         Assert.False(Data.CheckDialogueFlag("Hope_first_visit"));
