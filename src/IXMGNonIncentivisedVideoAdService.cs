@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface IXMGNonIncentivisedVideoAdService
+{
+	void DisplayNIV(BRATEVELAdManager.AdDisplayResultDelegate displayResultCallback);
+	void CacheNIV();
+	
+	bool HasCachedNIV();
+	bool HasPreferredNIV();
+}
