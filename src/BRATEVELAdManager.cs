@@ -83,7 +83,7 @@ public class BRATEVELAdManager : MonoBehaviour {
     public void CacheInterstitialAd() {
         for(int i = 0; i < interstitialAdServices.Count; i++) {
             var intService = interstitialAdServices[i] as IXMGInterstitialAdService;
-            if(!intService.HasCachedIntersititial()) {
+            if(!intService.HasCachedInterstitial()) {
                 intService.CacheInterstitial();
             }
         }
@@ -135,14 +135,14 @@ public class BRATEVELAdManager : MonoBehaviour {
         // Try to find a preferred ad display from one of the ad services. Also accumulate all the cached ads for one of those ad services.
         for(int i = 0; i < interstitialAdServices.Count; i++) {
             var service = interstitialAdServices[i] as IXMGInterstitialAdService;
-            if(service.HasPreferredIntersititial()) {
+            if(service.HasPreferredInterstitial()) {
                 service.DisplayInterstitial(adShowComplete);
 
                 // Save after the display ad, since it was meant to be preferred.
                 SaveAdData();
 
                 return;
-            } else if(service.HasCachedIntersititial()) {
+            } else if(service.HasCachedInterstitial()) {
                 cachedAds.Add(service);
             }
         }

@@ -96,15 +96,15 @@ public class BRATEVELInterstitialService : BaseBRATEVELAdService, IXMGInterstiti
     /// <summary>
     /// This ad service always has an interstitial available.
     /// </summary>
-    public bool HasCachedIntersititial() {
+    public bool HasCachedInterstitial() {
         return true;
     }
 
     /// <summary>
     /// Determines whether this instance has a preferred interstitial to be displayed by the manager.
     /// </summary>
-    public bool HasPreferredIntersititial() {
-        return HasCachedIntersititial() && (maxPreferredInterstitials < 0 || HasPreferredAds(interstitialDisplayTimes, interstitialShownTimeout, maxPreferredInterstitials));
+    public bool HasPreferredInterstitial() {
+        return HasCachedInterstitial() && (maxPreferredInterstitials < 0 || HasPreferredAds(interstitialDisplayTimes, interstitialShownTimeout, maxPreferredInterstitials));
     }
     #endregion
 }

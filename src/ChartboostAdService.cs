@@ -136,15 +136,15 @@ public class ChartboostAdService : BaseBRATEVELAdService, IXMGInterstitialAdServ
     /// <summary>
     /// Checks if chartboost has a cached interstitial that can be displayed.
     /// </summary>
-    public bool HasCachedIntersititial() {
+    public bool HasCachedInterstitial() {
         return Chartboost.hasInterstitial(CBLocation.Default);
     }
 
     /// <summary>
     /// Determines whether this instance has a preferred interstitial to be displayed by the manager.
     /// </summary>
-    public bool HasPreferredIntersititial() {
-        return HasCachedIntersititial() && (maxPreferredInterstitials < 0 || HasPreferredAds(interstitialDisplayTimes, interstitialShownTimeout, maxPreferredInterstitials));
+    public bool HasPreferredInterstitial() {
+        return HasCachedInterstitial() && (maxPreferredInterstitials < 0 || HasPreferredAds(interstitialDisplayTimes, interstitialShownTimeout, maxPreferredInterstitials));
     }
 
     /// <summary>

@@ -9,6 +9,6 @@ public interface IXMGInterstitialAdService
 	void DisplayInterstitial(BRATEVELAdManager.AdDisplayResultDelegate displayResultCallback);
 	void CacheInterstitial();
 	
-	bool HasCachedIntersititial();
-	bool HasPreferredIntersititial();
+	bool HasCachedInterstitial();
+	bool HasPreferredInterstitial();
 }

@@ -85,15 +85,15 @@ public class UnityAdService : BaseBRATEVELAdService, IXMGInterstitialAdService {
     /// <summary>
     /// Determines if there is an interstitial ad available for unity ads.
     /// </summary>
-    public bool HasCachedIntersititial() {
+    public bool HasCachedInterstitial() {
         return Advertisement.isSupported && Advertisement.IsReady(DEFAULT_AD_ZONE);
     }
 
     /// <summary>
     /// Determines whether this instance has a preferred interstitial ad.
     /// </summary>
-    public bool HasPreferredIntersititial() {
-        return HasCachedIntersititial() && (maxPreferredInterstitials < 0 || HasPreferredAds(interstitialDisplayTimes, interstitialShownTimeout, maxPreferredInterstitials));
+    public bool HasPreferredInterstitial() {
+        return HasCachedInterstitial() && (maxPreferredInterstitials < 0 || HasPreferredAds(interstitialDisplayTimes, interstitialShownTimeout, maxPreferredInterstitials));
     }
 
     /// <summary>

@@ -25,11 +25,11 @@ public class AdTests : GameTest
         ads.ShowInterstitialAd(results.Add);
         bool shown = frame.gameObject.activeSelf;
         frame.OnCloseButtonClicked();
-        bool preferredAfterOne = inHouse.HasPreferredIntersititial();
+        bool preferredAfterOne = inHouse.HasPreferredInterstitial();
         ads.ShowInterstitialAd(results.Add);
         frame.OnAdButtonClicked();
         Engine.Reset();
-        bool preferredInANewRun = StartAds().GetComponentInChildren<BRATEVELInterstitialService>().HasPreferredIntersititial();
+        bool preferredInANewRun = StartAds().GetComponentInChildren<BRATEVELInterstitialService>().HasPreferredInterstitial();
 
         Assert.True(shown);
         Assert.False(preferredInANewRun);
@@ -99,6 +99,6 @@ public class AdTests : GameTest
         object times = ads.GetComponentInChildren<BRATEVELInterstitialService>().SerializeSaveData()[BaseBRATEVELAdService.INTERSTITIAL_TIME_KEY];
 
         Assert.Equal(new List<int> { now - 60 }, times);
-        Assert.False(ads.GetComponentInChildren<BRATEVELInterstitialService>().HasPreferredIntersititial());
+        Assert.False(ads.GetComponentInChildren<BRATEVELInterstitialService>().HasPreferredInterstitial());
     }
 }
