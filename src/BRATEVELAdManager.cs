@@ -68,7 +68,7 @@ public class BRATEVELAdManager : MonoBehaviour {
         }
 
         for(int i = 0; i < adServices.Count; i++) {
-            object service = new object();
+            object service;
             if(savedData.TryGetValue(adServices[i].GetAdServiceName(), out service)) {
                 adServices[i].Initialize(service as Dictionary<string, object>);
             }else { // Nothing was saved for this ad service.

@@ -25,7 +25,7 @@ public class DebugInitializationManager : MonoBehaviour
     [SerializeField]
     private bool enableDebugMenu;
 
-    public System.Collections.IEnumerator Initialize(System.Action<GiantData> initializeOver = null)
+    public IEnumerator Initialize(System.Action<GiantData> initializeOver = null)
     {
         // Keeps the device awake for the whole debug session.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -70,7 +70,7 @@ public class DebugInitializationManager : MonoBehaviour
     /**
      * Wait for end of frame and then start initializing the managers.
      */
-    private System.Collections.IEnumerator InitializeManagers()
+    private IEnumerator InitializeManagers()
     {
         // Waiting until end of frame lets the bound service prefabs finish starting before
         // Initialize is called on them.

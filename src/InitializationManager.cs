@@ -48,8 +48,7 @@ public class InitializationManager : MonoBehaviour
         {
             for (int i = 0; i < servicePrefabs.Count; ++i)
             {
-                MonoBehaviour serviceToBind = servicePrefabs[i];
-                ServiceLocator.BindPrefab(serviceToBind);
+                ServiceLocator.BindPrefab(servicePrefabs[i]);
             }
         }
     }

@@ -9,9 +9,9 @@ public class NavigationSceneManager : SceneManager {
     public virtual void PushScene(string sceneName, string loadingSceneName = null, object inputData = null, SceneLoadedCallback sceneLoadedDelegate = null) {
         // The ID is the stack depth at push time, so the root is "0", and an ID is reused after a
         // pop and a later push.
-        Scene sc = new Scene(sceneName, sceneStack.Count.ToString());
-        sceneStack.Push(new KeyValuePair<Scene, object>(sc, inputData));
-        LoadSceneWithTransition(sc.SceneID, sc.SceneName, loadingSceneName, inputData, sceneLoadedDelegate);
+        Scene scene = new Scene(sceneName, sceneStack.Count.ToString());
+        sceneStack.Push(new KeyValuePair<Scene, object>(scene, inputData));
+        LoadSceneWithTransition(scene.SceneID, scene.SceneName, loadingSceneName, inputData, sceneLoadedDelegate);
     }
 
     public virtual void PopScene(string loadingSceneName = null, SceneLoadedCallback sceneLoadedDelegate = null) {

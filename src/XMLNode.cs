@@ -49,7 +49,7 @@ public class XMLNode : Hashtable  /// Used to record each XML node information
 			// ignored.
 			object value = node[paths[index]];
 			if(value is ArrayList) {
-				nodes = (XMLNodeList)(value as ArrayList);					
+				nodes = (XMLNodeList)value;					
 				isList = true;
 				continue;
 			}

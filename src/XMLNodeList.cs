@@ -17,9 +17,8 @@ public class XMLNodeList : ArrayList   /// Used to manage the XML serial node
 	/// </summary>
 	public XMLNode Pop()
 	{
-		XMLNode item = null;
 		// An empty list throws here rather than returning null.
-		item = (XMLNode)this[this.Count -1];
+		XMLNode item = (XMLNode)this[this.Count -1];
 		this.RemoveAt(this.Count -1);
 		return item;
 	}
