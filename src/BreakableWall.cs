@@ -38,9 +38,9 @@ public class BreakableWall : GiantsSpawnableObject, ITileSetModifiable {
     private void OnClicked(PointerEventData eventData) {
         // The wall breaks only when a player-controlled moveable stands on the tile in the wall's
         // facing direction.
-        var trTargetTile = model.GetAdjacentTile(currentTile, breakableDirection);
-	    if (trTargetTile != null && trTargetTile.IsOccupied) {
-            playerObject = trTargetTile.Occupant as MoveableObject;
+        var targetTile = model.GetAdjacentTile(currentTile, breakableDirection);
+	    if (targetTile != null && targetTile.IsOccupied) {
+            playerObject = targetTile.Occupant as MoveableObject;
             var playerCtrl = playerObject != null ? playerObject.GetComponent<PlayerController>() : null;
             if(playerObject != null && playerCtrl != null) {
                 // Player input is locked from the tap until the walk into the freed tile ends in
@@ -60,9 +60,7 @@ public class BreakableWall : GiantsSpawnableObject, ITileSetModifiable {
 		breakableBlockUI.gameObject.SetActive(false);
         // The tile is released before pathfinding so the wall no longer blocks the route.
         currentTile.UnclaimTile(this);
-		List<TileRoot> moveList = new List<TileRoot>() { currentTile };
-		// The out parameter replaces the list built on the line above, so the path search decides
-		// the route.
+		List<TileRoot> moveList;
 		model.GetPath(playerObject.CurrentTileRoot, currentTile, out moveList);
         
 		StartCoroutine( MovePlayer(moveList) );
@@ -100,7 +98,7 @@ public class BreakableWall : GiantsSpawnableObject, ITileSetModifiable {
 		if (breakableBlockUI != null) {
             DestroyImmediate(breakableBlockUI.gameObject);
         }
-		breakableBlockUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.breakableWallPrefabs), transform) as BreakableBlockTileSetPrefab;
+		breakableBlockUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.breakableWallPrefabs), transform);
 	}
 	#endregion
 	#endregion

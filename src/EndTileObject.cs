@@ -152,8 +152,8 @@ public class EndTileObject : AbstractPowerable, ITileSetModifiable, ITileListene
         }
 
 		// The overlay and the shard are both rebuilt, so both must be present in the tile set.
-		this.endTileOverlayUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.endTiles), transform) as TileSetPrefab;
-		this.giantShard = UnitySceneUtility.InstantiatePrefab(tileSet.giantShardObject, transform) as TileSetPrefab;
+		this.endTileOverlayUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.endTiles), transform);
+		this.giantShard = UnitySceneUtility.InstantiatePrefab(tileSet.giantShardObject, transform);
     }
     
     #endregion

@@ -143,6 +143,6 @@ public class ExplodingWallTileObject : AbstractPowerable, ITileSetModifiable
             DestroyImmediate(wallTileSetPrefab.gameObject);
         }
         
-		wallTileSetPrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.nonPushBlock), transform) as TileSetPrefab;
+		wallTileSetPrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.nonPushBlock), transform);
     }
 }

@@ -75,21 +75,21 @@ public class GiantsSpawnableSpawner : SpawnableSpawner, ITileSetModifiable
 
         // The cast yields null for a prefab of another SpawnableObject type, and the next line
         // would then throw.
-        GiantsSpawnableObject object1 = UnitySceneUtility.InstantiatePrefab(spawnableObjectPrefab, this.transform) as GiantsSpawnableObject;  
+        GiantsSpawnableObject spawnedGiantsObject = UnitySceneUtility.InstantiatePrefab(spawnableObjectPrefab, this.transform) as GiantsSpawnableObject;  
 
-		object1.OnSpawnableObjectDestroyed += HandleSpawnableDestroyed;
+		spawnedGiantsObject.OnSpawnableObjectDestroyed += HandleSpawnableDestroyed;
 		
 		// The tile is claimed before SetupSpawnableObject, so the object starts in a tile already
 		// marked as its own.
-		this.ParentTileRoot.ClaimTile(object1);
-		object1.transform.position = this.ParentTileRoot.transform.position;
-		object1.ApplyTileSet(this.spawnUsingTileSet);
-		object1.SetupSpawnableObject(this.ParentTileRoot, this.levelModel, this.spawnFacingDirection);
+		this.ParentTileRoot.ClaimTile(spawnedGiantsObject);
+		spawnedGiantsObject.transform.position = this.ParentTileRoot.transform.position;
+		spawnedGiantsObject.ApplyTileSet(this.spawnUsingTileSet);
+		spawnedGiantsObject.SetupSpawnableObject(this.ParentTileRoot, this.levelModel, this.spawnFacingDirection);
 
 		// cache the spawned object so it can be removed on level reset
-		this.spawnedObject = object1;
+		this.spawnedObject = spawnedGiantsObject;
 		
-        return object1;
+        return spawnedGiantsObject;
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ public class GlowTileObject : MonoBehaviour, ITileSetModifiable, ITileListener
 
 		// Replaces the visual with a random variant from the tile set; the old one is destroyed
 		// immediately so only one child prefab exists.
-		glowTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.glowTilePrefabs), this.transform) as TileSetPrefab;
+		glowTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.glowTilePrefabs), this.transform);
 	}
 
 	private void HandleLevelReset()

@@ -10,6 +10,6 @@ public class HillTileObject : MonoBehaviour, ITileSetModifiable
 		// The old visual is destroyed immediately so only one variant remains under this tile.
 		if(hillTilePrefab != null){ DestroyImmediate(hillTilePrefab.gameObject); }
 
-		hillTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.hillTilePrefab), this.transform) as TileSetPrefab;
+		hillTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.hillTilePrefab), this.transform);
 	}
 }

@@ -63,8 +63,7 @@ public class HoleTileObject : MonoBehaviour, ITileSetModifiable, ITileListener
 		if(holeTilePrefab != null){ DestroyImmediate(holeTilePrefab.gameObject); }
 		
 		holeTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.holeTilePrefab), 
-			this.transform) 
-			as TileSetPrefab;
+			this.transform);
 	}
 
 	#endregion

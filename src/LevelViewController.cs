@@ -140,8 +140,8 @@ public class LevelViewController : SceneMonobehaviour {
 
 			if (ServiceLocator.Has<CustomizationManager>()) {
 				var customizationManager = ServiceLocator.Get<CustomizationManager>();
-				var apperanceController = player.GetComponent<PlayerAppearanceController>();
-				apperanceController.SetPlayerAppearance(customizationManager.GetCurrentPlayerOutfit(),
+				var appearanceController = player.GetComponent<PlayerAppearanceController>();
+				appearanceController.SetPlayerAppearance(customizationManager.GetCurrentPlayerOutfit(),
                 customizationManager.GetCurrentPlayerHair(),
 					levelData != null ? levelData.giantData.giantPlayerFace : customizationManager.GetPlayerFace((int)GiantForLevel), false, null);
 			}
@@ -244,7 +244,7 @@ public class LevelViewController : SceneMonobehaviour {
 		player.shouldAcceptUserInput = false;
 		// Save progress
 		if (ServiceLocator.Has<GiantsNavigationSceneManager>()) {
-			levelData.levelCompletedCallback.Invoke(totalGlowTiles > 0 ? ((float)totalTriggeredGlowTiles / (float)totalGlowTiles) : 1f);
+			levelData.levelCompletedCallback.Invoke(totalGlowTiles > 0 ? ((float)totalTriggeredGlowTiles / totalGlowTiles) : 1f);
 			ExitLevel();
 		}
     }
@@ -275,7 +275,7 @@ public class LevelViewController : SceneMonobehaviour {
 		}
 
 		// A level without glow tiles counts as fully lit.
-		var levelCompletionPercentage = totalGlowTiles > 0 ? ((float)totalTriggeredGlowTiles / (float)totalGlowTiles) : 1f;
+		var levelCompletionPercentage = totalGlowTiles > 0 ? ((float)totalTriggeredGlowTiles / totalGlowTiles) : 1f;
 
 		if (levelData == null) {
 			// just exit level ()

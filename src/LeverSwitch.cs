@@ -142,7 +142,7 @@ public class LeverSwitch : AbstractPowerSource, ITileSetModifiable
             Object.DestroyImmediate(tileSetUI.gameObject);
         }
         
-        tileSetUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.leverPrefabs), this.transform) as TileSetPrefab;
+        tileSetUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.leverPrefabs), this.transform);
     }
 
     /// <summary>

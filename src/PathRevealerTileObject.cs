@@ -44,7 +44,7 @@ public class PathRevealerTileObject : MonoBehaviour, ITileListener
 		Popup revealPathPopup = PopupFactory.CreateConfirmationPopup(
 			"There seems to be a hidden path here. Would you like to spend " +
 			costToReveal + " Butterfly(ies) to reveal the path?",
-			new System.Action(()=>{HandlePopupConfirm(resetDelegate);}),
+			()=>{HandlePopupConfirm(resetDelegate);},
 			resetDelegate
 		);
 
@@ -61,11 +61,11 @@ public class PathRevealerTileObject : MonoBehaviour, ITileListener
 
 	private void HandlePopupConfirm(System.Action resetDelegate)
 	{
-		DataManager datManager = ServiceLocator.Get<DataManager>();
+		DataManager dataManager = ServiceLocator.Get<DataManager>();
 		// With costToReveal 2, a balance of 2 is enough and leaves 0 after paying.
-		if (datManager.GetCurrency() >= costToReveal)
+		if (dataManager.GetCurrency() >= costToReveal)
 		{
-			datManager.ModifyCurrency(-costToReveal);
+			dataManager.ModifyCurrency(-costToReveal);
 			pathBlocker.SetPoweredState(PowerState.Off, false);
 			isPathUnlocked = true;
 			resetDelegate();

@@ -68,7 +68,7 @@ public class PlayerChargingEnemyController : PlayerDetectingEnemyController
 		// A charge runs at full speed, also one that cuts a slower retreat short.
 		Moveable.moveSpeed = originalSpeed;
 
-		List<TileRoot> path = new List<TileRoot>();
+		List<TileRoot> path;
 
 		// Charges at the last monitored tile, the farthest visible one. This relies on the list
 		// being non-empty, which holds when detection found the player on one of its tiles.
@@ -83,7 +83,7 @@ public class PlayerChargingEnemyController : PlayerDetectingEnemyController
 	private void Retreat()
 	{
 		isRetreating = true;
-		List<TileRoot> path = new List<TileRoot>();
+		List<TileRoot> path;
 		this.Model.GetPath(CurrentTile,this.homeTile, out path);
 		this.Moveable.SetPath(path);
 

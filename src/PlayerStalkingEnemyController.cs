@@ -56,7 +56,7 @@ public class PlayerStalkingEnemyController : PlayerDetectingEnemyController, ISp
 			// player's new tile is appended, so the stalker follows the player's trail.
 			if(playerPath.Count==0)
 			{
-				List<TileRoot> pathToPlayer = new List<TileRoot>();
+				List<TileRoot> pathToPlayer;
 				this.Model.GetPath(this.CurrentTile, playerMoveableObject.CurrentTileRoot, out pathToPlayer);
 
 				for(int i = 0; i < pathToPlayer.Count; i++)
@@ -211,7 +211,7 @@ public class PlayerStalkingEnemyController : PlayerDetectingEnemyController, ISp
 
 			this.mostRecentPlayerTile = null;
 
-			List<TileRoot> pathToHome = new List<TileRoot>();
+			List<TileRoot> pathToHome;
 			// If no path home exists, the current move path is left as is while the state is
 			// already Returning.
 			if(Model.GetPath(CurrentTile, spawnTileRoot, out pathToHome))

@@ -47,7 +47,7 @@ public class PushableTileObject : GiantsSpawnableObject, ITileSetModifiable {
 		if (pushableObjectUI != null) {
             DestroyImmediate(pushableObjectUI.gameObject);
         }
-		pushableObjectUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.pushableBlocks), transform) as TileSetPrefab;
+		pushableObjectUI = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement(tileSet.pushableBlocks), transform);
 	}
 	#endregion
 	
@@ -98,17 +98,17 @@ public class PushableTileObject : GiantsSpawnableObject, ITileSetModifiable {
 			if (!targetMoveTile.CanClaimTile(this)) {
 				// BUT if the occupant is a hole tile object we can still allow this to happen
 				if (targetMoveTile.Occupant is HoleTileObject) {
-					HoleTileObject secondTileObject = targetMoveTile.Occupant as HoleTileObject;
+					HoleTileObject holeTileObject = targetMoveTile.Occupant as HoleTileObject;
 					// Announces the fall as a side effect of the check, so calling this is not
 					// free of effects.
-					secondTileObject.AnnouceMovementIntoHole(holeFallingObject);
+					holeTileObject.AnnouceMovementIntoHole(holeFallingObject);
 					return true;
 				}
 				// If it is a spike, we'll break that spike and return a success response
 				else if (targetMoveTile.Occupant is SpikeTileObject ) {
-					SpikeTileObject mover = targetMoveTile.Occupant as SpikeTileObject;
+					SpikeTileObject spikeObject = targetMoveTile.Occupant as SpikeTileObject;
 					// Breaks the spikes as a side effect of the check.
-					mover.BreakSpikes(this);	
+					spikeObject.BreakSpikes(this);	
 					return true;					
 				}
 				else {

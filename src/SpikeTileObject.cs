@@ -117,7 +117,7 @@ public class SpikeTileObject : AbstractPowerable, ITileSetModifiable
 				//If a pushable object is there, the spikes break
 				if(ParentTileRoot.IsOccupied && ParentTileRoot.Occupant is PushableTileObject)
 				{
-					BreakSpikes(ParentTileRoot.Occupant as Object);
+					BreakSpikes(ParentTileRoot.Occupant);
 				} else {
 					// The tile is claimed later, when the animation event calls AttackWithSpikes.
 					spikeTilePrefab.PrefabAnimationController.Trigger(ACTIVATE_ANIMATION_TRIGGER);
@@ -138,7 +138,7 @@ public class SpikeTileObject : AbstractPowerable, ITileSetModifiable
 	{
 		if(spikeTilePrefab != null){ DestroyImmediate(spikeTilePrefab.gameObject); }
 		
-		spikeTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.spikeTilePrefab), this.transform) as TileSetPrefab;
+		spikeTilePrefab = UnitySceneUtility.InstantiatePrefab(ListUtils.RandomElement<TileSetPrefab>(tileSet.spikeTilePrefab), this.transform);
 	}
 
 	#endregion

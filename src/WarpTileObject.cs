@@ -8,7 +8,7 @@ public class WarpTileObject : MonoBehaviour, ITileSetModifiable, ITileListener
 {
     private const string WARP_PAD_IDLE_TRIGGER = "Idle";
     private const string WARP_IN_TRIGGER = "WarpIn";
-    private const string WARP_OUT_TIGGER = "WarpOut";
+    private const string WARP_OUT_TRIGGER = "WarpOut";
     private const string WARP_IN_OVER_FLAG = "Warp_In_Over";
     private const string WARP_OUT_OVER_FLAG = "Warp_Out_Over";
     private const string WARPABLE_IN_FLAG = "TriggerWarpableIn";
@@ -115,7 +115,7 @@ public class WarpTileObject : MonoBehaviour, ITileSetModifiable, ITileListener
         // takes it meanwhile.
         targetWarpTile.rootReference.ClaimTile(moveable);
         warpTileViewPrefab.PrefabAnimationController.AddEvent(WARPABLE_OUT_FLAG, playerWarp);
-        warpTileViewPrefab.PrefabAnimationController.Trigger(WARP_OUT_TIGGER);
+        warpTileViewPrefab.PrefabAnimationController.Trigger(WARP_OUT_TRIGGER);
     }
 
     /// <summary>
@@ -128,7 +128,7 @@ public class WarpTileObject : MonoBehaviour, ITileSetModifiable, ITileListener
         {
             DestroyImmediate(warpTileViewPrefab.gameObject);
         }
-        warpTileViewPrefab = UnitySceneUtility.InstantiatePrefab(tileSet.warpTilePrefabs.RandomElement(), transform) as TileSetPrefab;
+        warpTileViewPrefab = UnitySceneUtility.InstantiatePrefab(tileSet.warpTilePrefabs.RandomElement(), transform);
     }
 
     private void OnDrawGizmosSelected()
