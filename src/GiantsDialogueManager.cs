@@ -33,7 +33,7 @@ public class GiantsDialogueManager : AbstractDialogueManager {
         dialogueContexts = new List<AbstractDialogueContext>(dialogueContextPrefabs.Length);
 
         for (int i = 0; i < dialogueContextPrefabs.Length; i++) {
-            AbstractDialogueContext context = UnitySceneUtility.InstantiatePrefab(dialogueContextPrefabs[i], transform) as AbstractDialogueContext;
+            AbstractDialogueContext context = UnitySceneUtility.InstantiatePrefab(dialogueContextPrefabs[i], transform);
             // Removing Unity's "(Clone)" suffix keeps the instance name equal to the prefab name.
             context.name = context.name.Replace(UNITY_CLONE_POSTFIX, string.Empty);
             dialogueContexts.Add(context);
@@ -75,7 +75,6 @@ public class GiantsDialogueManager : AbstractDialogueManager {
     }
 
     public TextAsset GetConversationFile(string conversationFilePath) {
-        TextAsset conversationFile = Resources.Load<TextAsset>(DIALOGUE_FOLDER_STRING + conversationFilePath);
-        return conversationFile;
+        return Resources.Load<TextAsset>(DIALOGUE_FOLDER_STRING + conversationFilePath);
     }
 }

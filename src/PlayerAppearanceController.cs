@@ -182,9 +182,9 @@ public class PlayerAppearanceController : MonoBehaviour
         ApplyPlayerFace(face);
     }
 
-    public void PlayOutfitChangeParticles(Action animationFinishedCalllback = null)
+    public void PlayOutfitChangeParticles(Action animationFinishedCallback = null)
     {
-        StartCoroutine(this.PlayOutfitChangeCoroutine(animationFinishedCalllback));
+        StartCoroutine(this.PlayOutfitChangeCoroutine(animationFinishedCallback));
     }
 
     /// <summary>

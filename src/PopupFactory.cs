@@ -14,20 +14,20 @@ public static class PopupFactory
 
     public static Popup CreateSimplePopup(string contentText, Action dismissCallback = null)
     {
-        SimplePopup isp = InstantiatePopup<SimplePopup>(POPUP_SIMPLE);
-        isp.SetText(contentText);
+        SimplePopup simplePopup = InstantiatePopup<SimplePopup>(POPUP_SIMPLE);
+        simplePopup.SetText(contentText);
         // Adding a null callback is allowed and leaves the event unchanged.
-        isp.OnDismissedEvent += dismissCallback;
-        return isp;
+        simplePopup.OnDismissedEvent += dismissCallback;
+        return simplePopup;
     }
     public static Popup CreateConfirmationPopup(string contentText, Action confirmCallback, Action declineCallback = null)
     {
-        ConfirmationPopup cp = InstantiatePopup<ConfirmationPopup>(POPUP_CONFIRMATION);
-        cp.SetUp(contentText);
+        ConfirmationPopup confirmationPopup = InstantiatePopup<ConfirmationPopup>(POPUP_CONFIRMATION);
+        confirmationPopup.SetUp(contentText);
         // The decline callback is optional; null adds no handler.
-        cp.OnConfirmEvent += confirmCallback;
-        cp.OnDeclineEvent += declineCallback;
-        return cp;
+        confirmationPopup.OnConfirmEvent += confirmCallback;
+        confirmationPopup.OnDeclineEvent += declineCallback;
+        return confirmationPopup;
     }
     public static Popup CreateInputPopup(string titleText, string defaultText, int characterLimit, InputPopup.InputDelegate confirmCallback, Action declineCallback = null)
     {

@@ -105,7 +105,7 @@ public class SoundPlayer : MonoBehaviour
                 // Position in seconds, e.g. 22050 samples at 44100 Hz is 0.5 s. A source is freed
                 // only when it is stopped and back at 0; a paused source keeps its position, so it
                 // stays in the list.
-                float currentTimePlaying = ((float)source.timeSamples / (float)source.clip.frequency);
+                float currentTimePlaying = ((float)source.timeSamples / source.clip.frequency);
                 if (Mathf.Approximately(currentTimePlaying, 0f) && (!source.isPlaying))
                 {
                     source.clip = null;

@@ -149,7 +149,7 @@ public class TwitterBoard : MonoBehaviour {
                     // A negative distance is treated as unknown, and the plain text is shown. For
                     // example, 12.6 is shown as "13km From Here".
                     if(distanceFromUser >= 0) {
-                        textToDisplay = string.Format("{0}\n{1}{2} From Here", textToDisplay, Mathf.RoundToInt(distanceFromUser), "km");
+                        textToDisplay = string.Format("{0}\n{1}{2} From Here", textToDisplay, Mathf.RoundToInt(distanceFromUser), LocationManager.DISTANCE_UNITS);
                     }
                 }
 
@@ -220,9 +220,9 @@ public class TwitterBoard : MonoBehaviour {
             }
             // The coordinates list is longitude first, then latitude, so the indexes below are
             // swapped.
-            List<object> obCoords = locationDictionary[TWAPI_TWEETS_LOCATION_COORDS] as List<object>;
+            List<object> coordinateObjects = locationDictionary[TWAPI_TWEETS_LOCATION_COORDS] as List<object>;
 
-            List<float> coords = obCoords.ConvertAll<float>((input) => {
+            List<float> coords = coordinateObjects.ConvertAll<float>((input) => {
                 return Convert.ToSingle(input);
             });
 

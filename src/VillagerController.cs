@@ -220,9 +220,7 @@ public class VillagerController : MonoBehaviour
 		float randomY = UnityEngine.Random.Range( yStart, yEnd );
 
 		// Z copies Y so that villagers lower on screen sort in front.
-		Vector3 ret = new Vector3( randomX, randomY, randomY );
-
-		return ret;
+		return new Vector3( randomX, randomY, randomY );
 	}
 
 	private float GetRandomIdleDuration()

@@ -444,16 +444,16 @@ public class WorldMapViewController : SceneMonobehaviour {
     private void SetWorldViewForPosition(Vector3 worldPositionerPos) {
         worldPositioner.transform.position = worldPositionerPos;
 
-        float xBounds = locations[0].transform.position.x;
-        float yBounds = locations[locations.Length - 1].transform.position.x;
+        float firstLocationX = locations[0].transform.position.x;
+        float lastLocationX = locations[locations.Length - 1].transform.position.x;
 
         // Clamps scrolling: if the first location has moved right of centre, or the last has moved
         // to or left of centre, the world is shifted back so that location sits at the edge.
-        if (xBounds > FLOAT_EPSILON) {
-            worldPositionerPos.x -= xBounds;
+        if (firstLocationX > FLOAT_EPSILON) {
+            worldPositionerPos.x -= firstLocationX;
             worldPositioner.transform.position = worldPositionerPos;
-        } else if (yBounds <= FLOAT_EPSILON) {
-            worldPositionerPos.x -= yBounds;
+        } else if (lastLocationX <= FLOAT_EPSILON) {
+            worldPositionerPos.x -= lastLocationX;
             worldPositioner.transform.position = worldPositionerPos;
         }
 
